@@ -1,0 +1,11 @@
+using SuperMesh.Enumerations;
+
+// Declare some helpful interfaces
+
+namespace SuperMesh
+{
+    interface IGetVertex
+    {
+        SPoint GetVertex(int[] _index);
+    }
+}
