@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using static SuperMesh.Enumerations;
+using SuperMesh.Enumerations;
 
 namespace SuperMesh.Analysis_Components
 {

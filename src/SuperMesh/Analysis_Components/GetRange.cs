@@ -15,7 +15,6 @@ using Grasshopper.Kernel.Types;
 using Grasshopper.GUI.Gradient;
 using Grasshopper.Kernel.Parameters;
 
-using SuperMesh.Geometry;
 using SuperMesh.Enumerations;
 
 namespace SuperMesh.Analysis_Components

@@ -11,7 +11,6 @@ using Rhino.Geometry;
 
 using SuperMesh.Enumerations;
 
-using SuperMesh.Utility;
 
 namespace SuperMesh.Pattern_Making_Components
 {

@@ -8,7 +8,6 @@ using Grasshopper.Kernel.Types;
 using System.Drawing;
 using Rhino.Geometry;
 
-using SuperMesh.Utility;
 
 using SuperMesh.Enumerations;
 

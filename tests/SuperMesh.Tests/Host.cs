@@ -1,0 +1,50 @@
+using System.Linq;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Parameters;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using SuperMesh;
+
+namespace SuperMesh.Tests
+{
+    /// <summary>The host's part: documents with components wired as a user would.</summary>
+    public static class Host
+    {
+        public static NurbsSurface CurvedSurface() => NurbsSurface.CreateFromCorners(
+            new Point3d(0, 0, 0), new Point3d(6, 0, 1), new Point3d(6, 4, 0), new Point3d(0, 4, 2));
+
+        /// <summary>Create SuperMesh on a curved corner surface with U and V, in a new document.</summary>
+        public static SuperMeshFromSurface Create(GH_Document doc, int u, int v)
+        {
+            var surface = new Param_Surface();
+            surface.SetPersistentData(CurvedSurface());
+            var create = new SuperMeshFromSurface();
+            create.Params.Input[0].AddSource(surface);
+            ((Param_Integer)create.Params.Input[1]).SetPersistentData(u);
+            ((Param_Integer)create.Params.Input[2]).SetPersistentData(v);
+            doc.AddObject(surface, false);
+            doc.AddObject(create, false);
+            return create;
+        }
+
+        /// <summary>Wires each output's source into the component's inputs, adds it and solves the document.</summary>
+        public static T Add<T>(GH_Document doc, T component, params IGH_Param[] sources) where T : GH_Component
+        {
+            for (int i = 0; i < sources.Length; i++)
+                if (sources[i] != null) component.Params.Input[i].AddSource(sources[i]);
+            doc.AddObject(component, false);
+            doc.NewSolution(true);
+            return component;
+        }
+
+        public static IGH_Goo[] Items(IGH_Param param) => param.VolatileData.AllData(true).ToArray();
+
+        public static string[] Indices(IGH_Param param) => Items(param).Select(Index).ToArray();
+
+        public static string Index(IGH_Goo goo)
+        {
+            int[] i = TreeUtils.GetElementIndex(goo);
+            return i[0] + "," + i[1];
+        }
+    }
+}
