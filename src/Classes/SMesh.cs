@@ -421,7 +421,7 @@ namespace SuperMesh
       // Re-Add 
       for (int i = 0; i < this.UnstructuredVertices.Count; i++)
       {
-        int[] tri = this.PlainToStructured(i, U_v);
+        int[] tri = new int[] { i / V_v, i % V_v };
         this.AddVertex_Alt(this.UnstructuredVertices[i], tri[0], tri[1]);
       }
 
