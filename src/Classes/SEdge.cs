@@ -63,7 +63,7 @@ namespace SuperMesh
 
         if (index[1] < BelongsTo.VCount_Faces) NextSideEdge = new int[2] { index[0], index[1] + 1 };
 
-        if (index[1] < BelongsTo.VCount_Faces - 1) NextFace = new int[2] { index[0], index[1] };
+        if (index[1] < BelongsTo.VCount_Faces) NextFace = new int[2] { index[0], index[1] };
       }
 
       // It's all flipped around
@@ -79,7 +79,7 @@ namespace SuperMesh
 
         if (index[0] < BelongsTo.UCount_Faces) NextSideEdge = new int[2] { index[0] + 1, index[1] };
 
-        if (index[0] < BelongsTo.UCount_Faces - 1) NextFace = new int[2] { index[0], index[1] };
+        if (index[0] < BelongsTo.UCount_Faces) NextFace = new int[2] { index[0], index[1] };
 
         if (index[1] > 0)
         {

@@ -37,6 +37,37 @@ namespace SuperMesh.Tests
             return component;
         }
 
+        /// <summary>The SMesh that Create SuperMesh makes with U and V.</summary>
+        public static SMesh SuperMesh(int u, int v)
+        {
+            var doc = new GH_Document();
+            var create = Create(doc, u, v);
+            doc.NewSolution(true);
+            return (SMesh)Items(create.Params.Output[0]).Single();
+        }
+
+        /// <summary>Create SuperMesh then Deconstruct SuperMesh on it.</summary>
+        public static DeconstructSuperMesh Deconstruct(GH_Document doc, int u, int v) =>
+            Add(doc, new DeconstructSuperMesh(), Create(doc, u, v).Params.Output[0]);
+
+        /// <summary>A generic param holding the given items, added to the document.</summary>
+        public static Param_GenericObject Feed(GH_Document doc, params object[] items)
+        {
+            var param = new Param_GenericObject();
+            param.SetPersistentData(items);
+            doc.AddObject(param, false);
+            return param;
+        }
+
+        /// <summary>An element's kind and index: P1,1 for an SPoint, U/V/A/B1,1 for an SEdge, F1,1 for an SFace.</summary>
+        public static string Label(IGH_Goo goo)
+        {
+            string kind = goo is SPoint ? "P" : goo is SFace ? "F" : goo is SEdge edge ? edge.Direction.ToString().Substring(edge.Direction == Enumerations.EdgeTypes.DiagonalA || edge.Direction == Enumerations.EdgeTypes.DiagonalB ? 8 : 0, 1) : "?";
+            return kind + Index(goo);
+        }
+
+        public static string[] Labels(IGH_Param param) => Items(param).Select(Label).ToArray();
+
         public static IGH_Goo[] Items(IGH_Param param) => param.VolatileData.AllData(true).ToArray();
 
         public static string[] Indices(IGH_Param param) => Items(param).Select(Index).ToArray();

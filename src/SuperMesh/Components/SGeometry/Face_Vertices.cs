@@ -335,9 +335,9 @@ namespace SuperMesh
             }
             DA.SetDataList(0, all);
             DA.SetDataList(1, upp);
-            DA.SetDataList(2, upm);
+            DA.SetDataList(2, ump);
             DA.SetDataList(3, umm);
-            DA.SetDataList(4, ump);
+            DA.SetDataList(4, upm);
         }
 
         protected override Bitmap Icon
