@@ -1,6 +1,7 @@
 // Stand-in for Grasshopper's data trees, which cannot run here: paths and structures whose branches are kept
 // sorted by path, as Grasshopper keeps them (see shared/STANDIN.md).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Grasshopper.Kernel.Types;
@@ -34,15 +35,10 @@ namespace Grasshopper.Kernel.Data
         int PathCount { get; }
         int DataCount { get; }
         IEnumerable<IGH_Goo> AllData(bool skipNulls);
+        IList get_Branch(int index);
     }
 
-    /// <summary>The items of one branch whatever the item type, for the stand-in's own params.</summary>
-    internal interface IBranchItems
-    {
-        IEnumerable<object> BranchItems(int index);
-    }
-
-    public class GH_Structure<T> : IGH_Structure, IBranchItems where T : IGH_Goo
+    public class GH_Structure<T> : IGH_Structure where T : IGH_Goo
     {
         private readonly List<GH_Path> paths = new List<GH_Path>();
         private readonly List<List<T>> branches = new List<List<T>>();
@@ -55,6 +51,7 @@ namespace Grasshopper.Kernel.Data
 
         public GH_Path get_Path(int index) => paths[index];
         public List<T> get_Branch(int index) => branches[index];
+        IList IGH_Structure.get_Branch(int index) => branches[index];
         public List<T> get_Branch(GH_Path path)
         {
             int i = paths.BinarySearch(path);
@@ -89,7 +86,6 @@ namespace Grasshopper.Kernel.Data
 
         public IEnumerable<T> AllData(bool skipNulls) => branches.SelectMany(b => b).Where(x => !skipNulls || x != null);
         IEnumerable<IGH_Goo> IGH_Structure.AllData(bool skipNulls) => AllData(skipNulls).Cast<IGH_Goo>();
-        IEnumerable<object> IBranchItems.BranchItems(int index) => branches[index].Cast<object>();
         public List<T> FlattenData() => AllData(false).ToList();
 
         /// <summary>The last of the longest paths.</summary>

@@ -338,8 +338,6 @@ namespace Grasshopper.Kernel
         IGH_DocumentObject TopLevelObject { get; }
         void CollectData();
         bool TryConvert(object item, out object converted);
-        List<object> Branch(int index);
-        GH_Path PathAt(int index);
         void AppendVolatile(GH_Path path, object item);
         void MergeVolatile(IGH_Structure tree);
     }
@@ -385,8 +383,10 @@ namespace Grasshopper.Kernel
             {
                 IGH_Structure tree = source.VolatileData;
                 for (int b = 0; b < tree.PathCount; b++)
-                    foreach (object item in ((IParamInternals)source).Branch(b))
-                        AppendVolatile(tree.Paths[b], item);
+                {
+                    m_data.AppendRange(new T[0], tree.Paths[b]);
+                    foreach (object item in tree.get_Branch(b)) AppendVolatile(tree.Paths[b], item);
+                }
             }
             OnVolatileDataCollected();
         }
@@ -425,8 +425,6 @@ namespace Grasshopper.Kernel
             converted = c;
             return ok;
         }
-        List<object> IParamInternals.Branch(int index) => m_data.get_Branch(index).Cast<object>().ToList();
-        GH_Path IParamInternals.PathAt(int index) => m_data.get_Path(index);
         void IParamInternals.AppendVolatile(GH_Path path, object item) => AppendVolatile(path, item);
         void IParamInternals.MergeVolatile(IGH_Structure tree)
         {
@@ -434,7 +432,7 @@ namespace Grasshopper.Kernel
             {
                 GH_Path path = tree.Paths[b];
                 m_data.AppendRange(new T[0], path);
-                foreach (object item in ((IBranchItems)tree).BranchItems(b)) AppendVolatile(path, item);
+                foreach (object item in tree.get_Branch(b)) AppendVolatile(path, item);
             }
         }
 
@@ -636,7 +634,7 @@ namespace Grasshopper.Kernel
             public List<object> BranchOf(IGH_Param param)
             {
                 int count = param.VolatileData.PathCount;
-                return count == 0 ? new List<object>() : ((IParamInternals)param).Branch(Math.Min(Branch, count - 1));
+                return count == 0 ? new List<object>() : param.VolatileData.get_Branch(Math.Min(Branch, count - 1)).Cast<object>().ToList();
             }
 
             private static bool Convert<T>(object item, out T result)
@@ -672,7 +670,7 @@ namespace Grasshopper.Kernel
                 {
                     GH_Path path = param.VolatileData.Paths[b];
                     tree.AppendRange(new T[0], path);
-                    foreach (object item in ((IParamInternals)param).Branch(b))
+                    foreach (object item in param.VolatileData.get_Branch(b))
                         if (Convert(item, out T value)) tree.Append(value, path);
                 }
                 return true;

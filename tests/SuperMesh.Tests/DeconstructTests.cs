@@ -36,13 +36,6 @@ namespace SuperMesh.Tests
             Assert.Equal(24, deconstruct.Params.Output[0].VolatileDataCount);
         }
 
-        private static ToolStripMenuItem MenuItem(IGH_DocumentObject obj, string text)
-        {
-            var menu = new ContextMenuStrip();
-            obj.AppendMenuItems(menu);
-            return menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
-        }
-
         [Fact]
         public void PickSuperMeshElementsGivesTheTypeChosenFromItsMenu()
         {
@@ -59,14 +52,14 @@ namespace SuperMesh.Tests
             };
             foreach (var (item, count, first) in expected)
             {
-                MenuItem(pick, item).PerformClick();
+                Host.MenuItem(pick, item).PerformClick();
                 Assert.Equal(count, pick.Params.Output[0].VolatileDataCount);
                 Assert.Equal(first, Host.Labels(pick.Params.Output[0])[0]);
             }
-            Assert.True(MenuItem(pick, "Triangulated SuperFaces B").Checked);
+            Assert.True(Host.MenuItem(pick, "Triangulated SuperFaces B").Checked);
             Assert.Equal(Enumerations.FaceTypes.TriangleB, FaceTypes(pick));
 
-            MenuItem(pick, "SuperEdges-V").PerformClick();
+            Host.MenuItem(pick, "SuperEdges-V").PerformClick();
             var chunk = new GH_LooseChunk("Pick");
             pick.Write(chunk);
             var read = new SuperMeshExtract();

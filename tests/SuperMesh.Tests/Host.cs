@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
@@ -67,6 +68,18 @@ namespace SuperMesh.Tests
         }
 
         public static string[] Labels(IGH_Param param) => Items(param).Select(Label).ToArray();
+
+        /// <summary>The item of an object's right-click menu with the given text.</summary>
+        public static ToolStripMenuItem MenuItem(IGH_DocumentObject obj, string text)
+        {
+            var menu = new ContextMenuStrip();
+            obj.AppendMenuItems(menu);
+            return menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+        }
+
+        /// <summary>A tree as its paths, each followed by the labels of its items: {0}P1,0 {1}P1,1.</summary>
+        public static string Tree(IGH_Param param) => string.Join(" ", Enumerable.Range(0, param.VolatileData.PathCount).Select(b =>
+            param.VolatileData.Paths[b] + string.Join(",", param.VolatileData.get_Branch(b).Cast<IGH_Goo>().Select(Label))));
 
         public static IGH_Goo[] Items(IGH_Param param) => param.VolatileData.AllData(true).ToArray();
 

@@ -16,7 +16,7 @@ using Grasshopper.Kernel.Special;
 
 namespace SuperMesh.Manipulation_Components
 {
-    public class SuperMeshSlide : GH_Component
+    public class SuperMeshSlide : GH_Component, IGH_VariableParameterComponent
     {
         /// <summary>
         /// Initializes a new instance of the SuperMeshSlide class.
