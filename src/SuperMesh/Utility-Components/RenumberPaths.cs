@@ -91,7 +91,7 @@ namespace SuperMesh.Utility_Components
                             tempData.AppendRange(Data.Branches[j], new GH_Path(Data.Paths[j].Indices[1]));
                         }
                     }
-                    innerData.Add(tempData);
+                    if (tempData.PathCount > 0) innerData.Add(tempData);
                 }
 
 
