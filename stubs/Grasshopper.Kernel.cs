@@ -138,7 +138,6 @@ namespace Grasshopper.Kernel
     {
         Guid ComponentGuid { get; }
         GH_Exposure Exposure { get; }
-        Bitmap Icon_24x24 { get; }
         IGH_Attributes Attributes { get; }
         void CreateAttributes();
         GH_Document OnPingDocument();
@@ -150,8 +149,6 @@ namespace Grasshopper.Kernel
 
     public interface IGH_Attributes
     {
-        RectangleF Bounds { get; set; }
-        PointF Pivot { get; set; }
         void PerformLayout();
     }
 
@@ -172,7 +169,6 @@ namespace Grasshopper.Kernel
         public abstract Guid ComponentGuid { get; }
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
         protected virtual Bitmap Icon => null;
-        public Bitmap Icon_24x24 => Icon;
 
         public IGH_Attributes Attributes
         {

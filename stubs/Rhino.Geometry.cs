@@ -59,7 +59,6 @@ namespace Rhino.Geometry
         public double Min => Math.Min(T0, T1);
         public double Max => Math.Max(T0, T1);
         public bool IncludesParameter(double t) => t >= Min && t <= Max;
-        public double ParameterAt(double normalized) => T0 + (T1 - T0) * normalized;
         public double NormalizedParameterAt(double t) => T1 == T0 ? 0 : (t - T0) / (T1 - T0);
     }
 
@@ -67,7 +66,6 @@ namespace Rhino.Geometry
     {
         public Point3d Min, Max;
         public bool IsValid;
-        public BoundingBox(Point3d min, Point3d max) { Min = min; Max = max; IsValid = true; }
         public BoundingBox(IEnumerable<Point3d> points) : this()
         {
             foreach (Point3d p in points) Union(p);
@@ -139,7 +137,6 @@ namespace Rhino.Geometry
 
     public abstract class GeometryBase
     {
-        public abstract BoundingBox GetBoundingBox(bool accurate);
     }
 
     /// <summary>A point object (Rhino.Geometry.Point).</summary>
@@ -147,7 +144,6 @@ namespace Rhino.Geometry
     {
         public Point3d Location;
         public Point(Point3d location) { Location = location; }
-        public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(Location, Location);
     }
 
     public abstract class Curve : GeometryBase
@@ -159,7 +155,6 @@ namespace Rhino.Geometry
     {
         public List<Point3d> Points;
         public NurbsCurve(IEnumerable<Point3d> points) { Points = points.ToList(); }
-        public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(Points);
     }
 
     public class Polyline : List<Point3d>
@@ -242,8 +237,6 @@ namespace Rhino.Geometry
 
         public override GeometryBase Duplicate() =>
             new NurbsSurface((Point3d[])corners.Clone()) { domains = (Interval[])domains.Clone() };
-
-        public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(corners);
     }
 
     public struct MeshFace
@@ -271,7 +264,7 @@ namespace Rhino.Geometry
             return copy;
         }
 
-        public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(Vertices.Select(v => (Point3d)v));
+        public BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(Vertices.Select(v => (Point3d)v));
     }
 }
 

@@ -6,6 +6,9 @@ using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using SuperMesh;
 
+// WinForms menus and GDI+ text under Mono are not safe to use from parallel test classes.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SuperMesh.Tests
 {
     /// <summary>The host's part: documents with components wired as a user would.</summary>
