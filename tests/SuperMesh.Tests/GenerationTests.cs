@@ -165,10 +165,7 @@ namespace SuperMesh.Tests
         [Fact]
         public void SuperMeshWriteReadAndDuplicateKeepTheGrid()
         {
-            var doc = new GH_Document();
-            var create = Host.Create(doc, 3, 2);
-            doc.NewSolution(true);
-            var smesh = (SMesh)Host.Items(create.Params.Output[0]).Single();
+            var smesh = Host.SuperMesh(3, 2);
 
             var chunk = new GH_LooseChunk("SMesh");
             Assert.True(smesh.Write(chunk));
