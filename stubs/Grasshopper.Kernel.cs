@@ -333,7 +333,6 @@ namespace Grasshopper.Kernel
         GH_Component OwnerComponent { get; set; }
         IGH_DocumentObject TopLevelObject { get; }
         void CollectData();
-        bool TryConvert(object item, out object converted);
         void AppendVolatile(GH_Path path, object item);
         void MergeVolatile(IGH_Structure tree);
     }
@@ -370,27 +369,19 @@ namespace Grasshopper.Kernel
         public override GH_Document OnPingDocument() => OwnerComponent?.OnPingDocument() ?? base.OnPingDocument();
 
         /// <summary>Collects from the sources in order, or else through CollectVolatileData_Custom.</summary>
-        public void CollectData()
+        void IParamInternals.CollectData()
         {
             ClearRuntimeMessages();
             m_data.Clear();
             if (SourceCount == 0) CollectVolatileData_Custom();
-            foreach (IGH_Param source in sources)
-            {
-                IGH_Structure tree = source.VolatileData;
-                for (int b = 0; b < tree.PathCount; b++)
-                {
-                    m_data.AppendRange(new T[0], tree.Paths[b]);
-                    foreach (object item in tree.get_Branch(b)) AppendVolatile(tree.Paths[b], item);
-                }
-            }
+            foreach (IGH_Param source in sources) MergeVolatile(source.VolatileData);
             OnVolatileDataCollected();
         }
 
         protected virtual void CollectVolatileData_Custom() { }
         protected virtual void OnVolatileDataCollected() { }
 
-        internal override void Solve() => CollectData();
+        internal override void Solve() => ((IParamInternals)this).CollectData();
 
         /// <summary>An item becomes a T when it is one, a new T's CastFrom takes it, or its CastTo gives one.</summary>
         internal bool TryConvert(object item, out T converted)
@@ -415,14 +406,11 @@ namespace Grasshopper.Kernel
         GH_Component IParamInternals.OwnerComponent { get => OwnerComponent; set => OwnerComponent = value; }
         internal GH_Component OwnerComponent;
         IGH_DocumentObject IParamInternals.TopLevelObject => (IGH_DocumentObject)OwnerComponent ?? this;
-        bool IParamInternals.TryConvert(object item, out object converted)
-        {
-            bool ok = TryConvert(item, out T c);
-            converted = c;
-            return ok;
-        }
         void IParamInternals.AppendVolatile(GH_Path path, object item) => AppendVolatile(path, item);
-        void IParamInternals.MergeVolatile(IGH_Structure tree)
+        void IParamInternals.MergeVolatile(IGH_Structure tree) => MergeVolatile(tree);
+
+        /// <summary>Appends each branch of a tree at its path, converting its items.</summary>
+        private void MergeVolatile(IGH_Structure tree)
         {
             for (int b = 0; b < tree.PathCount; b++)
             {
@@ -674,7 +662,7 @@ namespace Grasshopper.Kernel
 
             public bool SetData(int paramIndex, object data)
             {
-                ((IParamInternals)component.Params.Output[paramIndex]).AppendVolatile(Path, data is IGH_Goo || data == null ? data : Wrap(paramIndex, data));
+                ((IParamInternals)component.Params.Output[paramIndex]).AppendVolatile(Path, data);
                 return true;
             }
 
@@ -691,9 +679,6 @@ namespace Grasshopper.Kernel
                 ((IParamInternals)component.Params.Output[paramIndex]).MergeVolatile(tree);
                 return true;
             }
-
-            private object Wrap(int paramIndex, object data) =>
-                ((IParamInternals)component.Params.Output[paramIndex]).TryConvert(data, out object converted) ? converted : data;
 
             private static IGH_Structure EmptyAt(GH_Path path)
             {
