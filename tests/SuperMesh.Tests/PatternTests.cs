@@ -29,14 +29,23 @@ namespace SuperMesh.Tests
             return deep;
         }
 
+        /// <summary>Sets the integer or interval inputs after the first.</summary>
+        private static void Settle(GH_Component get, object[] settings)
+        {
+            for (int i = 0; i < settings.Length; i++)
+            {
+                if (get.Params.Input[i + 1] is Param_Integer integer) integer.SetPersistentData(settings[i]);
+                else ((Param_Interval)get.Params.Input[i + 1]).SetPersistentData(settings[i]);
+            }
+        }
+
         /// <summary>A Get component on 1D and 2D SPoint trees, Subtractive from its menu, Write/Read, and a deep tree.</summary>
         private static void CheckGet(System.Func<GH_Component> make, object[] settings, string oneD, string twoD, string subtractive,
             GH_RuntimeMessageLevel deepLevel = GH_RuntimeMessageLevel.Error)
         {
             var doc = new GH_Document();
             var get = make();
-            for (int i = 0; i < settings.Length; i++)
-                ((dynamic)get.Params.Input[i + 1]).SetPersistentData(settings[i]);
+            Settle(get, settings);
             var points = Points(doc, 3, 2);
             Host.Add(doc, get, points);
             Assert.Equal("Additive", get.Message);
@@ -50,8 +59,7 @@ namespace SuperMesh.Tests
             get.Write(chunk);
             var read = make();
             read.Read(chunk);
-            for (int i = 0; i < settings.Length; i++)
-                ((dynamic)read.Params.Input[i + 1]).SetPersistentData(settings[i]);
+            Settle(read, settings);
             Host.Add(doc, read, Points(doc, 3, 2, two: true));
             Assert.Equal("Subtractive", read.Message);
             Host.MenuItem(read, "Additive").PerformClick();
