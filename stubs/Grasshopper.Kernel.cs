@@ -136,15 +136,7 @@ namespace Grasshopper.Kernel
 
     public interface IGH_DocumentObject : IGH_InstanceDescription
     {
-        Guid ComponentGuid { get; }
-        GH_Exposure Exposure { get; }
-        IGH_Attributes Attributes { get; }
-        void CreateAttributes();
-        GH_Document OnPingDocument();
-        void ExpireSolution(bool recompute);
         bool AppendMenuItems(ToolStripDropDown menu);
-        bool Write(GH_IWriter writer);
-        bool Read(GH_IReader reader);
     }
 
     public interface IGH_Attributes
@@ -212,12 +204,8 @@ namespace Grasshopper.Kernel
 
     public interface IGH_ActiveObject : IGH_DocumentObject
     {
-        bool Locked { get; set; }
-        string Message { get; set; }
-        void AddRuntimeMessage(GH_RuntimeMessageLevel level, string text);
         void ClearRuntimeMessages();
         IList<string> RuntimeMessages(GH_RuntimeMessageLevel level);
-        GH_RuntimeMessageLevel RuntimeMessageLevel { get; }
     }
 
     public abstract class GH_ActiveObject : GH_DocumentObject, IGH_ActiveObject
@@ -317,7 +305,6 @@ namespace Grasshopper.Kernel
     {
         GH_ParamAccess Access { get; set; }
         bool Optional { get; set; }
-        GH_ParamKind Kind { get; }
         IList<IGH_Param> Sources { get; }
         int SourceCount { get; }
         void AddSource(IGH_Param source);
@@ -696,30 +683,29 @@ namespace Grasshopper.Kernel
             protected GH_ParamManager(GH_Component owner) { Owner = owner; }
             protected abstract void Register(IGH_Param param);
 
-            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access)
+            public void AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access)
             {
                 param.Name = name; param.NickName = nickname; param.Description = description; param.Access = access;
                 Register(param);
-                return Owner.Params.Input.Count + Owner.Params.Output.Count - 1;
             }
 
-            private int Add<T>(GH_PersistentParam<T> param, string name, string nickname, string description, GH_ParamAccess access, object[] defaults) where T : class, IGH_Goo
+            /// <summary>Adds a standard param whose persistent data are the defaults, values or arrays of values.</summary>
+            private void Add<T>(GH_PersistentParam<T> param, string name, string nickname, string description, GH_ParamAccess access, params object[] defaults) where T : class, IGH_Goo
             {
-                int index = AddParameter(param, name, nickname, description, access);
-                if (defaults.Length > 0) param.SetPersistentData(defaults);
-                return index;
+                AddParameter(param, name, nickname, description, access);
+                param.SetPersistentData(defaults);
             }
 
-            public int AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Surface(), name, nickname, description, access, new object[0]);
-            public int AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Mesh(), name, nickname, description, access, new object[0]);
-            public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Point(), name, nickname, description, access, new object[0]);
-            public int AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Line(), name, nickname, description, access, new object[0]);
-            public int AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Plane(), name, nickname, description, access, new object[0]);
-            public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_GenericObject(), name, nickname, description, access, new object[0]);
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, params int[] defaults) => Add(new Parameters.Param_Integer(), name, nickname, description, access, defaults.Cast<object>().ToArray());
-            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, params double[] defaults) => Add(new Parameters.Param_Number(), name, nickname, description, access, defaults.Cast<object>().ToArray());
-            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, params bool[] defaults) => Add(new Parameters.Param_Boolean(), name, nickname, description, access, defaults.Cast<object>().ToArray());
-            public int AddIntervalParameter(string name, string nickname, string description, GH_ParamAccess access, Interval @default) => Add(new Parameters.Param_Interval(), name, nickname, description, access, new object[] { @default });
+            public void AddSurfaceParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Surface(), name, nickname, description, access);
+            public void AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Mesh(), name, nickname, description, access);
+            public void AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Point(), name, nickname, description, access);
+            public void AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Line(), name, nickname, description, access);
+            public void AddPlaneParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_Plane(), name, nickname, description, access);
+            public void AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => Add(new Parameters.Param_GenericObject(), name, nickname, description, access);
+            public void AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, params int[] defaults) => Add(new Parameters.Param_Integer(), name, nickname, description, access, defaults);
+            public void AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, params double[] defaults) => Add(new Parameters.Param_Number(), name, nickname, description, access, defaults);
+            public void AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, params bool[] defaults) => Add(new Parameters.Param_Boolean(), name, nickname, description, access, defaults);
+            public void AddIntervalParameter(string name, string nickname, string description, GH_ParamAccess access, Interval @default) => Add(new Parameters.Param_Interval(), name, nickname, description, access, @default);
         }
 
         public class GH_InputParamManager : GH_ParamManager

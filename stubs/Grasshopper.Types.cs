@@ -8,14 +8,8 @@ namespace Grasshopper.Kernel.Types
 {
     public interface IGH_Goo
     {
-        bool IsValid { get; }
-        string TypeName { get; }
-        string TypeDescription { get; }
-        IGH_Goo Duplicate();
         bool CastFrom(object source);
         bool CastTo<Q>(ref Q target);
-        bool Write(GH_IWriter writer);
-        bool Read(GH_IReader reader);
     }
 
     /// <summary>A goo's value whatever its type, for the default CastFrom.</summary>
@@ -132,6 +126,5 @@ namespace Grasshopper.Kernel.Types
     public class GH_GeometryGroup : GH_Goo<object>
     {
         public List<IGH_Goo> Objects { get; } = new List<IGH_Goo>();
-        public override bool IsValid => true;
     }
 }

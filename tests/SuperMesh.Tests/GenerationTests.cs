@@ -48,6 +48,17 @@ namespace SuperMesh.Tests
             Assert.Empty(create.RuntimeMessages(GH_RuntimeMessageLevel.Error));
         }
 
+        /// <summary>Solves a SuperMesh maker with U=3, V=2 on a source param and gives its SMesh.</summary>
+        private static SMesh ThreeByTwo(GH_Component maker, IGH_Param source)
+        {
+            var doc = new GH_Document();
+            doc.AddObject(source, false);
+            ((Param_Integer)maker.Params.Input[1]).SetPersistentData(3);
+            ((Param_Integer)maker.Params.Input[2]).SetPersistentData(2);
+            Host.Add(doc, maker, source);
+            return (SMesh)Host.Items(maker.Params.Output[0]).Single();
+        }
+
         [Fact]
         public void SuperMeshFromMeshTakesVerticesInGridOrder()
         {
@@ -60,14 +71,8 @@ namespace SuperMesh.Tests
                     mesh.Faces.AddFace(j * 4 + i, j * 4 + i + 1, (j + 1) * 4 + i + 1, (j + 1) * 4 + i);
             var meshParam = new Param_Mesh();
             meshParam.SetPersistentData(mesh);
-            var doc = new GH_Document();
-            doc.AddObject(meshParam, false);
-            var component = new SuperMeshFromMesh();
-            ((Param_Integer)component.Params.Input[1]).SetPersistentData(3);
-            ((Param_Integer)component.Params.Input[2]).SetPersistentData(2);
-            Host.Add(doc, component, meshParam);
 
-            var smesh = (SMesh)Host.Items(component.Params.Output[0]).Single();
+            SMesh smesh = ThreeByTwo(new SuperMeshFromMesh(), meshParam);
             for (int i = 0; i <= 3; i++)
                 for (int j = 0; j <= 2; j++)
                     Assert.True(Near(smesh.GetVertex(i, j), new Point3d(i, j, i * j)));
@@ -78,14 +83,8 @@ namespace SuperMesh.Tests
         {
             var points = new Param_Point();
             points.SetPersistentData(Enumerable.Range(0, 12).Select(n => new Point3d(n % 4, n / 4, n)).ToArray());
-            var doc = new GH_Document();
-            doc.AddObject(points, false);
-            var component = new SuperMeshFromPoints();
-            ((Param_Integer)component.Params.Input[1]).SetPersistentData(3);
-            ((Param_Integer)component.Params.Input[2]).SetPersistentData(2);
-            Host.Add(doc, component, points);
 
-            var smesh = (SMesh)Host.Items(component.Params.Output[0]).Single();
+            SMesh smesh = ThreeByTwo(new SuperMeshFromPoints(), points);
             Assert.True(Near(smesh.GetVertex(3, 2), new Point3d(3, 2, 11)));
             Assert.True(Near(smesh.GetVertex(1, 2), new Point3d(1, 2, 9)));
         }
