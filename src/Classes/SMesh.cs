@@ -272,6 +272,7 @@ namespace SuperMesh
             // Mesh Geometry
             Point3d Pt = StructuredVertices[j, i].Location;
             this.Geometry.Vertices[StructuredToPlain(new int[] { j, i }, UCount_Vertices)] = new Point3f((float)Pt.X, (float)Pt.Y, (float)Pt.Z);
+            this.UnstructuredVertices[j * VCount_Vertices + i] = Pt;
 
             // UEdges and VEdges
             if (j < UCount_Faces)

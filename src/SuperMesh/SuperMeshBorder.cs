@@ -107,8 +107,8 @@ namespace SuperMesh
                 //V direction
                 if (mesh.VCount_Vertices % 2 == 0)//even number of vertices in V ==> even resolution and length in V
                 {
-                    VResE = mesh.VCount_Vertices / 2 - 1;
-                    elStartV = Math.Min(offsetV, mesh.VCount_Faces / 2 - 1);
+                    VResE = mesh.VCount_Faces / 2 - 1;
+                    elStartV = Math.Min(offsetV, mesh.VCount_Vertices / 2 - 1);
                     elEndV = Math.Max(mesh.VCount_Vertices - offsetV, mesh.VCount_Vertices / 2 + 1);
                 }
                 else//odd number of vertices ==> odd resolution and length in V
@@ -276,7 +276,7 @@ namespace SuperMesh
                     }
 
                     ///Retrieve Boundaries and loops of the edges
-                    for (int b = 0; b < Math.Min(width, Math.Min(UResE, VResE)); b++)
+                    for (int b = 0; b < Math.Min(width, Math.Min(UResE - offsetU, VResE - offsetV) + 1); b++)
                     {
                         GH_Path branch = new GH_Path();
                         if (MeshTree.Count == 1)

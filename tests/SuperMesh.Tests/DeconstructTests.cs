@@ -92,7 +92,7 @@ namespace SuperMesh.Tests
             Assert.Equal(new[] { "", "", "", "P1,0", "", "P0,1", "", "", "", "P1,1",
                 "U0,0", "", "V0,0", "", "A0,0", "", "", "", "F0,0", "", "", "" }, Neighbours(new DeconstructVertex(), corner));
 
-            Assert.Equal(new[] { "P2,1 P0,1 P1,2 P1,0 P2,2 P2,0 P0,2 P0,0", "P2,1", "P0,1", "P1,2", "P1,0", "P2,2", "P0,2", "P2,0", "P0,0" },
+            Assert.Equal(new[] { "P2,1 P0,1 P1,2 P1,0 P2,2 P0,2 P2,0 P0,0", "P2,1", "P0,1", "P1,2", "P1,0", "P2,2", "P0,2", "P2,0", "P0,0" },
                 Neighbours(new Vertex_VertexNeighbors(), inner));
             Assert.Equal(new[] { "P1,0 P0,1 P1,1", "P1,0", "", "P0,1", "", "P1,1", "", "", "" }, Neighbours(new Vertex_VertexNeighbors(), corner));
             Assert.Equal(new[] { "U1,1 U0,1 V1,1 V1,0 A0,0 B0,1 A1,1 B1,0", "U1,1", "U0,1", "V1,1", "V1,0", "A1,1", "B1,0", "A0,0", "B0,1" },

@@ -115,6 +115,17 @@ namespace SuperMesh.Tests
             doc.NewSolution(true);
             Assert.Contains("U Offset (2) is too large", border.RuntimeMessages(GH_RuntimeMessageLevel.Remark).Single());
             Assert.Equal(0, border.Params.Output[0].VolatileDataCount);
+
+            // The one ring of a 3x2 SMesh is its boundary loop, with its 6 rungs.
+            var small = Host.Add(doc, new SuperMeshBorder(), Host.Create(doc, 3, 2).Params.Output[0]);
+            Assert.Equal(new[] { "U0,0", "U1,0", "U2,0", "V3,0", "V3,1", "U2,2", "U1,2", "U0,2", "V0,1", "V0,0" }, Host.Labels(small.Params.Output[1]));
+            Assert.Equal(6, small.Params.Output[2].VolatileDataCount);
+
+            // On 6 point rows a V offset of 2 is too large, as a U offset of 2 is on 6 point columns.
+            var tall = new SuperMeshBorder();
+            ((Param_Integer)tall.Params.Input[2]).SetPersistentData(2);
+            Host.Add(doc, tall, Host.Create(doc, 4, 5).Params.Output[0]);
+            Assert.Contains("V Offset (2) is too large", tall.RuntimeMessages(GH_RuntimeMessageLevel.Remark).Single());
         }
 
         private static int[] Counts(IGH_Param param) =>
@@ -187,6 +198,13 @@ namespace SuperMesh.Tests
             Assert.True(moved.GetVertex(2, 0).DistanceTo(input.GetVertex(2, 0)) < 1e-9);
             Assert.True(input.GetVertex(1, 0).DistanceTo(Host.CurvedSurface().PointAt(1 / 3.0, 0)) < 1e-9);
             Assert.Equal(moved.GetVertex(1, 0), moved.UEdges[0, 0].Geometry.To);
+
+            // A slid SMesh keeps its slide through Write/Read.
+            var saved = new GH_LooseChunk("Slid");
+            moved.Write(saved);
+            var reread = new SMesh();
+            reread.Read(saved);
+            Assert.Equal(moved.GetVertex(1, 0), reread.GetVertex(1, 0));
 
             // A second value pattern, inserted as a variable input, drives every second row.
             var variable = (IGH_VariableParameterComponent)slide;

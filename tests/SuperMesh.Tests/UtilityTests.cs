@@ -76,19 +76,31 @@ namespace SuperMesh.Tests
 
             Host.MenuItem(loops, "DataTree based (Works with any GH Object)").PerformClick();
             Assert.StartsWith("{0}F0,0,F0,1,", Host.Tree(loops.Params.Output[0]));
+
+            // The inner ring of a 3x5 grid of faces is one column, taken bottom to top.
+            var narrow = Host.Add(doc, new TreeToLoops(), Host.Deconstruct(doc, 3, 5).Params.Output[5]);
+            Host.MenuItem(narrow, "UV index based (Works only with SuperMesh elements)").PerformClick();
+            Assert.EndsWith("{1}F1,1,F1,2,F1,3", Host.Tree(narrow.Params.Output[0]));
         }
 
         [Fact]
         public void LoopsToTreeGivesTheRowsBack()
         {
             var doc = new GH_Document();
-            var faces = Host.Deconstruct(doc, 4, 4).Params.Output[5];
-            var loops = Host.Add(doc, new TreeToLoops(), faces);
-            var tree = new LoopsToTree();
-            ((Param_Integer)tree.Params.Input[1]).SetPersistentData(4);
-            Host.Add(doc, tree, loops.Params.Output[0]);
+            void RowsBack(IGH_Param faces, int uCount)
+            {
+                var loops = Host.Add(doc, new TreeToLoops(), faces);
+                var tree = new LoopsToTree();
+                ((Param_Integer)tree.Params.Input[1]).SetPersistentData(uCount);
+                Host.Add(doc, tree, loops.Params.Output[0]);
+                Assert.Equal(Host.Tree(faces), Host.Tree(tree.Params.Output[0]));
+            }
+            RowsBack(Host.Deconstruct(doc, 4, 4).Params.Output[5], 4);
 
-            Assert.Equal(Host.Tree(faces), Host.Tree(tree.Params.Output[0]));
+            // The loops of two 5x3 SMeshes on {mesh;loop} go back to each one's rows {mesh;row}.
+            var create = Host.Create(doc, 5, 3);
+            ((Param_Surface)create.Params.Input[0].Sources[0]).SetPersistentData(Host.CurvedSurface(), Host.CurvedSurface());
+            RowsBack(Host.Add(doc, new DeconstructSuperMesh(), create.Params.Output[0]).Params.Output[5], 5);
         }
 
         [Fact]
@@ -99,6 +111,11 @@ namespace SuperMesh.Tests
             var restructure = Host.Add(doc, new RestructureSuperMeshTree(), Host.Feed(doc, points));
 
             Assert.Equal("{0}P0,0,P1,0,P2,0,P3,0 {1}P0,1,P1,1,P2,1,P3,1 {2}P0,2,P1,2,P2,2,P3,2", Host.Tree(restructure.Params.Output[0]));
+
+            // Two SMeshes on {0;0} and {1;0}, in column order: each keeps its own rows.
+            var two = new[] { Host.SuperMesh(3, 2), Host.SuperMesh(1, 1) }.SelectMany((smesh, m) => smesh.StructuredVertices.Cast<SPoint>().Select(p => (new GH_Path(m, 0), (IGH_Goo)p)));
+            var twoD = Host.Add(doc, new RestructureSuperMeshTree(), Tree(doc, two.ToArray()));
+            Assert.Equal("{0;0}P0,0,P1,0,P2,0,P3,0 {0;1}P0,1,P1,1,P2,1,P3,1 {0;2}P0,2,P1,2,P2,2,P3,2 {1;0}P0,0,P1,0 {1;1}P0,1,P1,1", Host.Tree(twoD.Params.Output[0]));
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace SuperMesh
             {
                 ItemIndex = (UCount - 2 * LoopIndex) + (UCount - LoopIndex - Ui) + (VCount - 2 - 2 * LoopIndex) - 1;
             }
-            else if(axisV != LoopIndex && Ui != axisU)
+            else if(axisV != LoopIndex && Ui == UCount - 1 - LoopIndex)
             {
                 ItemIndex = (UCount - 2 * LoopIndex) + (Vi - LoopIndex) - 1;
             }

@@ -108,7 +108,7 @@ namespace SuperMesh.Utility_Components
                         {
                             if(branch[k] != null)
                             {
-                                int[] newIndex = MathUtils.LoopToMatrixTransform(data.Branches.Count, data.DataCount, UCount_Ref, new int[] { j, k });
+                                int[] newIndex = MathUtils.LoopToMatrixTransform(tempData.Branches.Count, tempData.DataCount, UCount_Ref, new int[] { j, k });
                                 newData.Insert(branch[k], new GH_Path(new int[] { i, newIndex[1]}), newIndex[0]);
                             }
                         }
