@@ -27,9 +27,7 @@ namespace SuperMesh.Tests
         public void DeconstructSuperMeshOfTwoSuperMeshesGivesMeshAndRowPaths()
         {
             var doc = new GH_Document();
-            var create = Host.Create(doc, 3, 2);
-            ((Param_Surface)create.Params.Input[0].Sources[0]).SetPersistentData(Host.CurvedSurface(), Host.CurvedSurface());
-            var deconstruct = Host.Add(doc, new DeconstructSuperMesh(), create.Params.Output[0]);
+            var deconstruct = Host.Deconstruct(doc, 3, 2, two: true);
 
             Assert.Equal(new[] { "{0;0}", "{0;1}", "{0;2}", "{1;0}", "{1;1}", "{1;2}" },
                 deconstruct.Params.Output[0].VolatileData.Paths.Select(p => p.ToString()));

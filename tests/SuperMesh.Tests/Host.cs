@@ -50,9 +50,13 @@ namespace SuperMesh.Tests
             return (SMesh)Items(create.Params.Output[0]).Single();
         }
 
-        /// <summary>Create SuperMesh then Deconstruct SuperMesh on it.</summary>
-        public static DeconstructSuperMesh Deconstruct(GH_Document doc, int u, int v) =>
-            Add(doc, new DeconstructSuperMesh(), Create(doc, u, v).Params.Output[0]);
+        /// <summary>Create SuperMesh then Deconstruct SuperMesh on it; with two, on two copies of the surface.</summary>
+        public static DeconstructSuperMesh Deconstruct(GH_Document doc, int u, int v, bool two = false)
+        {
+            var create = Create(doc, u, v);
+            if (two) ((Param_Surface)create.Params.Input[0].Sources[0]).SetPersistentData(CurvedSurface(), CurvedSurface());
+            return Add(doc, new DeconstructSuperMesh(), create.Params.Output[0]);
+        }
 
         /// <summary>A generic param holding the given items, added to the document.</summary>
         public static Param_GenericObject Feed(GH_Document doc, params object[] items)

@@ -15,12 +15,7 @@ namespace SuperMesh.Tests
     public class PatternTests
     {
         /// <summary>The SPoints of a U x V SuperMesh (one SMesh: a 1D tree) or of two (a 2D tree).</summary>
-        private static IGH_Param Points(GH_Document doc, int u, int v, bool two = false)
-        {
-            var create = Host.Create(doc, u, v);
-            if (two) ((Param_Surface)create.Params.Input[0].Sources[0]).SetPersistentData(Host.CurvedSurface(), Host.CurvedSurface());
-            return Host.Add(doc, new DeconstructSuperMesh(), create.Params.Output[0]).Params.Output[0];
-        }
+        private static IGH_Param Points(GH_Document doc, int u, int v, bool two = false) => Host.Deconstruct(doc, u, v, two).Params.Output[0];
 
         private static Param_GenericObject ThreeLevels(GH_Document doc)
         {

@@ -98,9 +98,7 @@ namespace SuperMesh.Tests
             RowsBack(Host.Deconstruct(doc, 4, 4).Params.Output[5], 4);
 
             // The loops of two 5x3 SMeshes on {mesh;loop} go back to each one's rows {mesh;row}.
-            var create = Host.Create(doc, 5, 3);
-            ((Param_Surface)create.Params.Input[0].Sources[0]).SetPersistentData(Host.CurvedSurface(), Host.CurvedSurface());
-            RowsBack(Host.Add(doc, new DeconstructSuperMesh(), create.Params.Output[0]).Params.Output[5], 5);
+            RowsBack(Host.Deconstruct(doc, 5, 3, two: true).Params.Output[5], 5);
         }
 
         [Fact]
