@@ -48,13 +48,13 @@ namespace SuperMesh.Tests
             Assert.Empty(create.RuntimeMessages(GH_RuntimeMessageLevel.Error));
         }
 
-        /// <summary>Solves a SuperMesh maker with U=3, V=2 on a source param and gives its SMesh.</summary>
-        private static SMesh ThreeByTwo(GH_Component maker, IGH_Param source)
+        /// <summary>Solves a SuperMesh maker for 3 x 2 faces on a source param and gives its SMesh; countsPoints gives U and V as point counts.</summary>
+        private static SMesh ThreeByTwo(GH_Component maker, IGH_Param source, bool countsPoints = false)
         {
             var doc = new GH_Document();
             doc.AddObject(source, false);
-            ((Param_Integer)maker.Params.Input[1]).SetPersistentData(3);
-            ((Param_Integer)maker.Params.Input[2]).SetPersistentData(2);
+            ((Param_Integer)maker.Params.Input[1]).SetPersistentData(countsPoints ? 4 : 3);
+            ((Param_Integer)maker.Params.Input[2]).SetPersistentData(countsPoints ? 3 : 2);
             Host.Add(doc, maker, source);
             return (SMesh)Host.Items(maker.Params.Output[0]).Single();
         }
@@ -84,7 +84,7 @@ namespace SuperMesh.Tests
             var points = new Param_Point();
             points.SetPersistentData(Enumerable.Range(0, 12).Select(n => new Point3d(n % 4, n / 4, n)).ToArray());
 
-            SMesh smesh = ThreeByTwo(new SuperMeshFromPoints(), points);
+            SMesh smesh = ThreeByTwo(new SuperMeshFromPoints(), points, countsPoints: true);
             Assert.True(Near(smesh.GetVertex(3, 2), new Point3d(3, 2, 11)));
             Assert.True(Near(smesh.GetVertex(1, 2), new Point3d(1, 2, 9)));
         }

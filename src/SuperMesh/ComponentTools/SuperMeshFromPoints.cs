@@ -56,13 +56,13 @@ namespace SuperMesh
             DA.GetData(1,ref u);
             DA.GetData(2,ref v);
 
-            SMesh smesh = new SMesh(u,v);
+            SMesh smesh = new SMesh(u-1,v-1);
 
-            for (int i = 0; i <= u; i++)
+            for (int i = 0; i < u; i++)
             {
-                for (int j = 0; j <= v; j++)
+                for (int j = 0; j < v; j++)
                 {
-                    smesh.AddVertex(pts[smesh.StructuredToPlain(new int[] { i,j },u+1)], i, j);
+                    smesh.AddVertex(pts[smesh.StructuredToPlain(new int[] { i,j },u)], i, j);
                 }
             }
 
