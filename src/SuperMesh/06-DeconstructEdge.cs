@@ -92,37 +92,37 @@ namespace SuperMesh
           {
             Edges_PreviousEdge.Add(RelatedEdges[Edge.PreviousEdge[0], Edge.PreviousEdge[1]]);
           }
-          else { }
+          else { Edges_PreviousEdge.Add(null); }
 
           if (Edge.NextEdge != null)
           {
             Edges_NextEdge.Add(RelatedEdges[Edge.NextEdge[0], Edge.NextEdge[1]]);
           }
-          else { }
+          else { Edges_NextEdge.Add(null); }
 
           if (Edge.PreviousSideEdge != null)
           {
             Edges_PreviousSideEdge.Add(RelatedEdges[Edge.PreviousSideEdge[0], Edge.PreviousSideEdge[1]]);
           }
-          else { }
+          else { Edges_PreviousSideEdge.Add(null); }
 
           if (Edge.NextSideEdge != null)
           {
             Edges_NextSideEdge.Add(RelatedEdges[Edge.NextSideEdge[0], Edge.NextSideEdge[1]]);
           }
-          else { }
+          else { Edges_NextSideEdge.Add(null); }
 
           if (Edge.PreviousFace != null)
           {
             Faces_Previous.Add(Edge.GetFace(Edge.PreviousFace));
           }
-          else { }
+          else { Faces_Previous.Add(null); }
 
           if (Edge.NextFace != null)
           {
             Faces_Next.Add(Edge.GetFace(Edge.NextFace));
           }
-          else { }
+          else { Faces_Next.Add(null); }
         }
       }
 

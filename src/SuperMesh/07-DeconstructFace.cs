@@ -111,49 +111,49 @@ namespace SuperMesh
           {
             Faces_U_Negative.Add(Face.GetFace(Face.U0_Face));
           }
-          else { }
+          else { Faces_U_Negative.Add(null); }
 
           if (Face.U1_Face != null)
           {
             Faces_U_Positive.Add(Face.GetFace(Face.U1_Face));
           }
-          else { }
+          else { Faces_U_Positive.Add(null); }
 
           if (Face.V0_Face != null)
           {
             Faces_V_Negative.Add(Face.GetFace(Face.V0_Face));
           }
-          else { }
+          else { Faces_V_Negative.Add(null); }
 
           if (Face.V1_Face != null)
           {
             Faces_V_Positive.Add(Face.GetFace(Face.V1_Face));
           }
-          else { }
+          else { Faces_V_Positive.Add(null); }
 
           if (Face.U0V0_Face != null)
           {
             Faces_U_Nagative_V_Negative.Add(Face.GetFace(Face.U0V0_Face));
           }
-          else { }
+          else { Faces_U_Nagative_V_Negative.Add(null); }
 
           if (Face.U1V0_Face != null)
           {
             Faces_U_Positive_V_Negative.Add(Face.GetFace(Face.U1V0_Face));
           }
-          else { }
+          else { Faces_U_Positive_V_Negative.Add(null); }
 
           if (Face.U1V1_Face != null)
           {
             Faces_U_Positive_V_Positive.Add(Face.GetFace(Face.U1V1_Face));
           }
-          else { }
+          else { Faces_U_Positive_V_Positive.Add(null); }
 
           if (Face.U0V1_Face != null)
           {
             Faces_U_Negative_V_Positive.Add(Face.GetFace(Face.U0V1_Face));
           }
-          else { }
+          else { Faces_U_Negative_V_Positive.Add(null); }
         }
       }
 

@@ -77,6 +77,14 @@ namespace SuperMesh.Tests
             return tool.Params.Output.Select(p => string.Join(" ", Host.Items(p).Where(g => g is SPoint || g is SEdge || g is SFace).Select(Host.Label))).ToArray();
         }
 
+        /// <summary>Deconstructs a border element with an inner one: every output keeps one item (null where a neighbour is missing) per element.</summary>
+        private static void AssertAligned(GH_Component deconstruct, params IGH_Goo[] elements)
+        {
+            var doc = new GH_Document();
+            Host.Add(doc, deconstruct, Host.Feed(doc, elements));
+            Assert.All(deconstruct.Params.Output, p => Assert.Equal(elements.Length, p.VolatileData.get_Branch(0).Count));
+        }
+
         [Fact]
         public void SuperPointToolsGiveTheNeighboursByIndex()
         {
@@ -89,6 +97,7 @@ namespace SuperMesh.Tests
             Assert.Equal(inner.Location, ((GH_Point)Host.Items(vertex.Params.Output[0])[0]).Value);
             Assert.Equal(new[] { "", "", "", "P1,0", "", "P0,1", "", "", "", "P1,1",
                 "U0,0", "", "V0,0", "", "A0,0", "", "", "", "F0,0", "", "", "" }, Neighbours(new DeconstructVertex(), corner));
+            AssertAligned(new DeconstructVertex(), corner, inner);
 
             Assert.Equal(new[] { "P2,1 P0,1 P1,2 P1,0 P2,2 P0,2 P2,0 P0,0", "P2,1", "P0,1", "P1,2", "P1,0", "P2,2", "P0,2", "P2,0", "P0,0" },
                 Neighbours(new Vertex_VertexNeighbors(), inner));
@@ -107,6 +116,7 @@ namespace SuperMesh.Tests
 
             Assert.Equal(new[] { "", "P1,1", "P2,1", "U0,1", "U2,1", "U1,0", "U1,2", "F1,0", "F1,1" }, Neighbours(new DeconstructEdge(), inner));
             Assert.Equal(new[] { "", "P0,0", "P1,0", "", "U1,0", "", "U0,1", "", "F0,0" }, Neighbours(new DeconstructEdge(), corner));
+            AssertAligned(new DeconstructEdge(), corner, inner);
             Assert.Equal(new[] { "U0,1 U2,1 U1,0 U1,2", "U0,1", "U2,1", "U1,0", "U1,2" }, Neighbours(new Edge_EdgeNeighbors(), inner));
             Assert.Equal(new[] { "P1,1", "P2,1" }, Neighbours(new EdgeVertices(), inner));
             Assert.Equal(new[] { "F1,0", "F1,1" }, Neighbours(new Edge_FaceNeighbors(), inner));
@@ -123,6 +133,7 @@ namespace SuperMesh.Tests
             Assert.Equal(new[] { "", "P1,0", "P2,0", "P2,1", "P1,1", "U1,0", "U1,1", "V1,0", "V2,0", "A1,0", "B1,0",
                 "F0,0", "F2,0", "", "F1,1", "", "", "F2,1", "F0,1" }, Neighbours(deconstruct, face));
             Assert.Equal(4, ((GH_Mesh)Host.Items(deconstruct.Params.Output[0])[0]).Value.Vertices.Count);
+            AssertAligned(new DeconstructFace(), corner, face);
             Assert.Equal(new[] { "P1,0 P2,0 P2,1 P1,1", "P1,0", "P2,0", "P2,1", "P1,1" }, Neighbours(new Face_Vertices(), face));
             Assert.Equal(new[] { "U1,0 U1,1 V1,0 V2,0 A1,0 B1,0", "U1,0", "U1,1", "V1,0", "V2,0", "A1,0", "B1,0" }, Neighbours(new Face_Edges(), face));
             Assert.Equal(new[] { "F0,0 F2,0 F1,1 F2,1 F0,1", "F0,0", "F2,0", "", "F1,1", "", "", "F2,1", "F0,1" }, Neighbours(new Face_FaceNeighbors(), face));

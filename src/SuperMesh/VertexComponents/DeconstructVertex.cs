@@ -83,28 +83,28 @@ namespace SuperMesh
                     // Output Plane
                     pOut.Add(new GH_Plane(new Plane(v.Location, v.UAxis, v.VAxis)));
                     // Output Neighboring Vertices
-                    if (v.RIGHT != null) { vU1Out.Add(v.GetVertex(v.RIGHT)); }
-                    if (v.LEFT != null) { vU0Out.Add(v.GetVertex(v.LEFT)); }
-                    if (v.UP != null) { vV1Out.Add(v.GetVertex(v.UP)); }
-                    if (v.DOWN != null) { vV0Out.Add(v.GetVertex(v.DOWN)); }
-                    if (v.UPRIGHT != null) { vU1V1Out.Add(v.GetVertex(v.UPRIGHT)); }
-                    if (v.DOWNRIGHT != null) { vU1V0Out.Add(v.GetVertex(v.DOWNRIGHT)); }
-                    if (v.DOWNLEFT != null) { vU0V0Out.Add(v.GetVertex(v.DOWNLEFT)); }
-                    if (v.UPLEFT != null) { vU0V1Out.Add(v.GetVertex(v.UPLEFT)); }
+                    if (v.RIGHT != null) { vU1Out.Add(v.GetVertex(v.RIGHT)); } else { vU1Out.Add(null); }
+                    if (v.LEFT != null) { vU0Out.Add(v.GetVertex(v.LEFT)); } else { vU0Out.Add(null); }
+                    if (v.UP != null) { vV1Out.Add(v.GetVertex(v.UP)); } else { vV1Out.Add(null); }
+                    if (v.DOWN != null) { vV0Out.Add(v.GetVertex(v.DOWN)); } else { vV0Out.Add(null); }
+                    if (v.UPRIGHT != null) { vU1V1Out.Add(v.GetVertex(v.UPRIGHT)); } else { vU1V1Out.Add(null); }
+                    if (v.DOWNRIGHT != null) { vU1V0Out.Add(v.GetVertex(v.DOWNRIGHT)); } else { vU1V0Out.Add(null); }
+                    if (v.DOWNLEFT != null) { vU0V0Out.Add(v.GetVertex(v.DOWNLEFT)); } else { vU0V0Out.Add(null); }
+                    if (v.UPLEFT != null) { vU0V1Out.Add(v.GetVertex(v.UPLEFT)); } else { vU0V1Out.Add(null); }
                     // Output Neighboring Edges
-                    if (v.RIGHT_EDGE != null) { eU1Out.Add(v.GetEdge(v.RIGHT_EDGE, Enumerations.EdgeTypes.UEdge)); }
-                    if (v.LEFT_EDGE != null) { eU0Out.Add(v.GetEdge(v.LEFT_EDGE, Enumerations.EdgeTypes.UEdge)); }
-                    if (v.UP_EDGE != null) { eV1Out.Add(v.GetEdge(v.UP_EDGE, Enumerations.EdgeTypes.VEdge)); }
-                    if (v.DOWN_EDGE != null) { eV0Out.Add(v.GetEdge(v.DOWN_EDGE, Enumerations.EdgeTypes.VEdge)); }
-                    if (v.U0V0_DIAGONAL != null) { eU0V0Out.Add(v.GetEdge(v.U0V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalA)); }
-                    if (v.U0V1_DIAGONAL != null) { eU0V1Out.Add(v.GetEdge(v.U0V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalB)); }
-                    if (v.U1V1_DIAGONAL != null) { eU1V1Out.Add(v.GetEdge(v.U1V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalA)); }
-                    if (v.U1V0_DIAGONAL != null) { eU1V0Out.Add(v.GetEdge(v.U1V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalB)); }
+                    if (v.RIGHT_EDGE != null) { eU1Out.Add(v.GetEdge(v.RIGHT_EDGE, Enumerations.EdgeTypes.UEdge)); } else { eU1Out.Add(null); }
+                    if (v.LEFT_EDGE != null) { eU0Out.Add(v.GetEdge(v.LEFT_EDGE, Enumerations.EdgeTypes.UEdge)); } else { eU0Out.Add(null); }
+                    if (v.UP_EDGE != null) { eV1Out.Add(v.GetEdge(v.UP_EDGE, Enumerations.EdgeTypes.VEdge)); } else { eV1Out.Add(null); }
+                    if (v.DOWN_EDGE != null) { eV0Out.Add(v.GetEdge(v.DOWN_EDGE, Enumerations.EdgeTypes.VEdge)); } else { eV0Out.Add(null); }
+                    if (v.U0V0_DIAGONAL != null) { eU0V0Out.Add(v.GetEdge(v.U0V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalA)); } else { eU0V0Out.Add(null); }
+                    if (v.U0V1_DIAGONAL != null) { eU0V1Out.Add(v.GetEdge(v.U0V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalB)); } else { eU0V1Out.Add(null); }
+                    if (v.U1V1_DIAGONAL != null) { eU1V1Out.Add(v.GetEdge(v.U1V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalA)); } else { eU1V1Out.Add(null); }
+                    if (v.U1V0_DIAGONAL != null) { eU1V0Out.Add(v.GetEdge(v.U1V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalB)); } else { eU1V0Out.Add(null); }
                     // Ouput Neigboring Faces
-                    if (v.NorthEastFace != null) { fU1V1Out.Add(v.GetFace(v.NorthEastFace)); }
-                    if (v.NorthWestFace != null) { fU0V1Out.Add(v.GetFace(v.NorthWestFace)); }
-                    if (v.SouthWestFace != null) { fU0V0Out.Add(v.GetFace(v.SouthWestFace)); }
-                    if (v.SouthEastFace != null) { fU1V0Out.Add(v.GetFace(v.SouthEastFace)); }
+                    if (v.NorthEastFace != null) { fU1V1Out.Add(v.GetFace(v.NorthEastFace)); } else { fU1V1Out.Add(null); }
+                    if (v.NorthWestFace != null) { fU0V1Out.Add(v.GetFace(v.NorthWestFace)); } else { fU0V1Out.Add(null); }
+                    if (v.SouthWestFace != null) { fU0V0Out.Add(v.GetFace(v.SouthWestFace)); } else { fU0V0Out.Add(null); }
+                    if (v.SouthEastFace != null) { fU1V0Out.Add(v.GetFace(v.SouthEastFace)); } else { fU1V0Out.Add(null); }
 
                 }
             }
