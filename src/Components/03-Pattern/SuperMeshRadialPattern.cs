@@ -203,13 +203,13 @@ namespace SuperMesh.Pattern_Making_Components
 
         public bool CanInsertParameter(GH_ParameterSide side, int index)
         {
-            if (side == GH_ParameterSide.Input) { return true; }
+            if (side == GH_ParameterSide.Input && index > 0) { return true; }
             else { return false; }
         }
 
         public bool CanRemoveParameter(GH_ParameterSide side, int index)
         {
-            if (side == GH_ParameterSide.Input && Params.Input.Count > 2) { return true; }
+            if (side == GH_ParameterSide.Input && Params.Input.Count > 2 && index > 0) { return true; }
             else { return false; }
         }
 

@@ -120,9 +120,9 @@ namespace SuperMesh.Analysis_Components
 							SFace face = (SFace)objectItem;
 							if ((face.StructuredIndex[0] == U && face.StructuredIndex[1] == V) == Mode)
 							{
-								outputdata = new List<IGH_Goo>();
+								if (Mode == true) { outputdata = new List<IGH_Goo>(); }
 								outputdata.Add(face);
-								break;
+								if (Mode == true) { break; }
 							}
 						}
 						else if (objectItem is SEdge)
@@ -130,9 +130,9 @@ namespace SuperMesh.Analysis_Components
 							SEdge edge = (SEdge)objectItem;
 							if ((edge.StructuredIndex[0] == U && edge.StructuredIndex[1] == V) == Mode)
 							{
-								outputdata = new List<IGH_Goo>();
+								if (Mode == true) { outputdata = new List<IGH_Goo>(); }
 								outputdata.Add(edge);
-								break;
+								if (Mode == true) { break; }
 							}
 						}
 						else if (objectItem is SPoint)
@@ -140,9 +140,9 @@ namespace SuperMesh.Analysis_Components
 							SPoint point = (SPoint)objectItem;
 							if ((point.StructuredIndex[0] == U && point.StructuredIndex[1] == V) == Mode)
 							{
-								outputdata = new List<IGH_Goo>();
+								if (Mode == true) { outputdata = new List<IGH_Goo>(); }
 								outputdata.Add(point);
-								break;
+								if (Mode == true) { break; }
 							}
 						}
 					}
@@ -185,7 +185,7 @@ namespace SuperMesh.Analysis_Components
 								if ((face.StructuredIndex[0] == U && face.StructuredIndex[1] == V) == Mode)
 								{
 									outputdata.Add(face);
-									break;
+									if (Mode == true) { break; }
 								}
 							}
 							else if (objectItem is SEdge)
@@ -194,7 +194,7 @@ namespace SuperMesh.Analysis_Components
 								if ((edge.StructuredIndex[0] == U && edge.StructuredIndex[1] == V) == Mode)
 								{
 									outputdata.Add(edge);
-									break;
+									if (Mode == true) { break; }
 								}
 							}
 							else if (objectItem is SPoint)
@@ -203,7 +203,7 @@ namespace SuperMesh.Analysis_Components
 								if ((point.StructuredIndex[0] == U && point.StructuredIndex[1] == V) == Mode)
 								{
 									outputdata.Add(point);
-									break;
+									if (Mode == true) { break; }
 								}
 							}
 						}

@@ -247,13 +247,13 @@ namespace SuperMesh.Manipulation_Components
 
         public bool CanInsertParameter(GH_ParameterSide side, int index)
         {
-            if (side == GH_ParameterSide.Input) { return true; }
+            if (side == GH_ParameterSide.Input && index > 2) { return true; }
             else { return false; }
         }
 
         public bool CanRemoveParameter(GH_ParameterSide side, int index)
         {
-            if (side == GH_ParameterSide.Input && Params.Input.Count > 3) { return true; }
+            if (side == GH_ParameterSide.Input && Params.Input.Count > 3 && index > 2) { return true; }
             else { return false; }
         }
 
