@@ -70,9 +70,9 @@ namespace SuperMesh
             List<SEdge> eU1V1Out = new List<SEdge>();
             List<SEdge> eU0V1Out = new List<SEdge>();
             List<SFace> fU0V0Out = new List<SFace>();
-            List<SFace> fU1V0Out = new List<SFace>();
-            List<SFace> fU1V1Out = new List<SFace>();
             List<SFace> fU0V1Out = new List<SFace>();
+            List<SFace> fU1V1Out = new List<SFace>();
+            List<SFace> fU1V0Out = new List<SFace>();
             DA.GetDataList(0, vIn);
             foreach(SPoint v in vIn)
             {
@@ -102,9 +102,9 @@ namespace SuperMesh
                     if (v.U1V0_DIAGONAL != null) { eU1V0Out.Add(v.GetEdge(v.U1V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalB)); } else { eU1V0Out.Add(null); }
                     // Ouput Neigboring Faces
                     if (v.NorthEastFace != null) { fU1V1Out.Add(v.GetFace(v.NorthEastFace)); } else { fU1V1Out.Add(null); }
-                    if (v.NorthWestFace != null) { fU0V1Out.Add(v.GetFace(v.NorthWestFace)); } else { fU0V1Out.Add(null); }
-                    if (v.SouthWestFace != null) { fU0V0Out.Add(v.GetFace(v.SouthWestFace)); } else { fU0V0Out.Add(null); }
                     if (v.SouthEastFace != null) { fU1V0Out.Add(v.GetFace(v.SouthEastFace)); } else { fU1V0Out.Add(null); }
+                    if (v.SouthWestFace != null) { fU0V0Out.Add(v.GetFace(v.SouthWestFace)); } else { fU0V0Out.Add(null); }
+                    if (v.NorthWestFace != null) { fU0V1Out.Add(v.GetFace(v.NorthWestFace)); } else { fU0V1Out.Add(null); }
 
                 }
             }
@@ -132,9 +132,9 @@ namespace SuperMesh
             DA.SetDataList(16, eU0V0Out);
             DA.SetDataList(17, eU0V1Out);
             DA.SetDataList(18, fU1V1Out);
-            DA.SetDataList(19, fU0V1Out);
+            DA.SetDataList(19, fU1V0Out);
             DA.SetDataList(20, fU0V0Out);
-            DA.SetDataList(21, fU1V0Out);
+            DA.SetDataList(21, fU0V1Out);
 
         }
 

@@ -301,9 +301,9 @@ namespace SuperMesh
             List<SFace> all = new List<SFace>();
 
             List<SFace> upp = new List<SFace>();
-            List<SFace> upm = new List<SFace>();
-            List<SFace> umm = new List<SFace>();
             List<SFace> ump = new List<SFace>();
+            List<SFace> umm = new List<SFace>();
+            List<SFace> upm = new List<SFace>();
 
             DA.GetDataList(0, pts);
 
@@ -316,28 +316,28 @@ namespace SuperMesh
                         upp.Add(i.GetFace(i.NorthEastFace));
                         all.Add(i.GetFace(i.NorthEastFace));
                     }
-                    if (!(i.NorthWestFace is null))
+                    if (!(i.SouthEastFace is null))
                     {
-                        ump.Add(i.GetFace(i.NorthWestFace));
-                        all.Add(i.GetFace(i.NorthWestFace));
+                        upm.Add(i.GetFace(i.SouthEastFace));
+                        all.Add(i.GetFace(i.SouthEastFace));
                     }
                     if (!(i.SouthWestFace is null))
                     {
                         umm.Add(i.GetFace(i.SouthWestFace));
                         all.Add(i.GetFace(i.SouthWestFace));
                     }
-                    if (!(i.SouthEastFace is null))
+                    if (!(i.NorthWestFace is null))
                     {
-                        upm.Add(i.GetFace(i.SouthEastFace));
-                        all.Add(i.GetFace(i.SouthEastFace));
+                        ump.Add(i.GetFace(i.NorthWestFace));
+                        all.Add(i.GetFace(i.NorthWestFace));
                     }
                 }
             }
             DA.SetDataList(0, all);
             DA.SetDataList(1, upp);
-            DA.SetDataList(2, ump);
+            DA.SetDataList(2, upm);
             DA.SetDataList(3, umm);
-            DA.SetDataList(4, upm);
+            DA.SetDataList(4, ump);
         }
 
         protected override Bitmap Icon

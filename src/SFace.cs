@@ -72,9 +72,9 @@ namespace SuperMesh
             WAxis = Rhino.Geometry.Vector3d.CrossProduct(UAxis, VAxis);
             // Draw the Geometry
             this.GetVertex(U0V0).NorthEastFace = index;
-            this.GetVertex(U1V0).SouthEastFace = index;
+            this.GetVertex(U1V0).NorthWestFace = index;
             this.GetVertex(U1V1).SouthWestFace = index;
-            this.GetVertex(U0V1).NorthWestFace = index;
+            this.GetVertex(U0V1).SouthEastFace = index;
             this.ConstructGeometry();
         }
 

@@ -35,8 +35,8 @@ namespace SuperMesh
     public int[] U0V1_DIAGONAL = null; // Index of U0V1 SEdge
 
     public int[] SouthWestFace = null; // Index of SW SFace
-    public int[] SouthEastFace = null; // Index of SE SFace
     public int[] NorthWestFace = null; // Index of NW SFace
+    public int[] SouthEastFace = null; // Index of SE SFace
     public int[] NorthEastFace = null; // Index of NE SFace
     public List<int[]> CoincidentFaces = new List<int[]>();
 
@@ -138,8 +138,8 @@ namespace SuperMesh
     public void ComputeNormal()
     {
       CoincidentFaces.Add(this.SouthWestFace);
-      CoincidentFaces.Add(this.SouthEastFace);
       CoincidentFaces.Add(this.NorthWestFace);
+      CoincidentFaces.Add(this.SouthEastFace);
       CoincidentFaces.Add(this.NorthEastFace);
 
       int counter = 0;
