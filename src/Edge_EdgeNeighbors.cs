@@ -46,7 +46,7 @@ namespace SuperMesh
             this.Hidden = true;
 
             List<SEdge> E = new List<SEdge>();
-            List<SEdge> e = new List<SEdge>();
+            List<SEdge> all = new List<SEdge>();
             List<GH_Line> edges = new List<GH_Line>();
 
             List<SEdge> prev = new List<SEdge>();
@@ -73,35 +73,35 @@ namespace SuperMesh
                     if (Edge.PreviousEdge != null)
                     {
                         prev.Add(eList[Edge.PreviousEdge[0], Edge.PreviousEdge[1]]);
-                        e.Add(eList[Edge.PreviousEdge[0], Edge.PreviousEdge[1]]);
+                        all.Add(eList[Edge.PreviousEdge[0], Edge.PreviousEdge[1]]);
                     }
 
                     //Set next Node
                     if (Edge.NextEdge != null)
                     {
                         next.Add(eList[Edge.NextEdge[0], Edge.NextEdge[1]]);
-                        e.Add(eList[Edge.NextEdge[0], Edge.NextEdge[1]]);
+                        all.Add(eList[Edge.NextEdge[0], Edge.NextEdge[1]]);
                     }
 
                     //Set previos offset
                     if (Edge.PreviousSideEdge != null)
                     {
                         prevOff.Add(eList[Edge.PreviousSideEdge[0], Edge.PreviousSideEdge[1]]);
-                        e.Add(eList[Edge.PreviousSideEdge[0], Edge.PreviousSideEdge[1]]);
+                        all.Add(eList[Edge.PreviousSideEdge[0], Edge.PreviousSideEdge[1]]);
                     }
 
                     //Set next offset
                     if (Edge.NextSideEdge != null)
                     {
                         nextOff.Add(eList[Edge.NextSideEdge[0], Edge.NextSideEdge[1]]);
-                        e.Add(eList[Edge.NextSideEdge[0], Edge.NextSideEdge[1]]);
+                        all.Add(eList[Edge.NextSideEdge[0], Edge.NextSideEdge[1]]);
                     }
 
                 }
 
             }
 
-            DA.SetDataList(0, e);
+            DA.SetDataList(0, all);
             DA.SetDataList(1, prev);
             DA.SetDataList(2, next);
             DA.SetDataList(3, prevOff);

@@ -54,7 +54,7 @@ namespace SuperMesh
             this.Hidden = true;
 
             List<SFace> F = new List<SFace>();
-            List<SEdge> f = new List<SEdge>();
+            List<SEdge> all = new List<SEdge>();
             List<GH_Mesh> faces = new List<GH_Mesh>();
 
             List<SEdge> U0 = new List<SEdge>();
@@ -78,17 +78,17 @@ namespace SuperMesh
                     UVa.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.DiagonalA));
                     UVb.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.DiagonalB));
 
-                    f.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.UEdge));
-                    f.Add(face.GetEdge(face.U1, SuperMesh.Enumerations.EdgeTypes.UEdge));
-                    f.Add(face.GetEdge(face.V0, SuperMesh.Enumerations.EdgeTypes.VEdge));
-                    f.Add(face.GetEdge(face.V1, SuperMesh.Enumerations.EdgeTypes.VEdge));
-                    f.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.DiagonalA));
-                    f.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.DiagonalB));
+                    all.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.UEdge));
+                    all.Add(face.GetEdge(face.U1, SuperMesh.Enumerations.EdgeTypes.UEdge));
+                    all.Add(face.GetEdge(face.V0, SuperMesh.Enumerations.EdgeTypes.VEdge));
+                    all.Add(face.GetEdge(face.V1, SuperMesh.Enumerations.EdgeTypes.VEdge));
+                    all.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.DiagonalA));
+                    all.Add(face.GetEdge(face.U0, SuperMesh.Enumerations.EdgeTypes.DiagonalB));
                 }
 
             }
 
-            DA.SetDataList(0, f);
+            DA.SetDataList(0, all);
             DA.SetDataList(1, U0);
             DA.SetDataList(2, U1);
             DA.SetDataList(3, V0);

@@ -56,7 +56,7 @@ namespace SuperMesh
             this.Hidden = true;
 
             List<SFace> F = new List<SFace>();
-            List<SFace> f = new List<SFace>();
+            List<SFace> all = new List<SFace>();
             List<GH_Mesh> faces = new List<GH_Mesh>();
 
             List<SFace> U0 = new List<SFace>();
@@ -78,56 +78,56 @@ namespace SuperMesh
                     if (face.U0_Face != null)
                     {
                         U0.Add(face.GetFace(face.U0_Face));
-                        f.Add(face.GetFace(face.U0_Face));
+                        all.Add(face.GetFace(face.U0_Face));
                     }
 
                     if (face.U1_Face != null)
                     {
                         U1.Add(face.GetFace(face.U1_Face));
-                        f.Add(face.GetFace(face.U1_Face));
+                        all.Add(face.GetFace(face.U1_Face));
                     }
 
                     if (face.V0_Face != null)
                     {
                         V0.Add(face.GetFace(face.V0_Face));
-                        f.Add(face.GetFace(face.V0_Face));
+                        all.Add(face.GetFace(face.V0_Face));
                     }
 
                     if (face.V1_Face != null)
                     {
                         V1.Add(face.GetFace(face.V1_Face));
-                        f.Add(face.GetFace(face.V1_Face));
+                        all.Add(face.GetFace(face.V1_Face));
                     }
 
                     if (face.U0V0_Face != null)
                     {
                         U0V0.Add(face.GetFace(face.U0V0_Face));
-                        f.Add(face.GetFace(face.U0V0_Face));
+                        all.Add(face.GetFace(face.U0V0_Face));
                     }
 
                     if (face.U1V0_Face != null)
                     {
                         U1V0.Add(face.GetFace(face.U1V0_Face));
-                        f.Add(face.GetFace(face.U1V0_Face));
+                        all.Add(face.GetFace(face.U1V0_Face));
                     }
 
                     if (face.U1V1_Face != null)
                     {
                         U1V1.Add(face.GetFace(face.U1V1_Face));
-                        f.Add(face.GetFace(face.U1V1_Face));
+                        all.Add(face.GetFace(face.U1V1_Face));
                     }
 
                     if (face.U0V1_Face != null)
                     {
                         U0V1.Add(face.GetFace(face.U0V1_Face));
-                        f.Add(face.GetFace(face.U0V1_Face));
+                        all.Add(face.GetFace(face.U0V1_Face));
                     }
 
                 }
 
             }
 
-            DA.SetDataList(0, f);
+            DA.SetDataList(0, all);
             DA.SetDataList(1, U0);
             DA.SetDataList(2, U1);
             DA.SetDataList(3, V0);

@@ -62,10 +62,10 @@ namespace SuperMesh
             List<SFace> faces = new List<SFace>();
             List<SPoint> pts = new List<SPoint>();
             List <GH_Mesh> sGeo = new List<GH_Mesh>();
-            List<SPoint> uvm = new List<SPoint>();
-            List<SPoint> uvp = new List<SPoint>();
-            List<SPoint> vum = new List<SPoint>();
-            List<SPoint> vup = new List<SPoint>();
+            List<SPoint> umm = new List<SPoint>();
+            List<SPoint> upm = new List<SPoint>();
+            List<SPoint> ump = new List<SPoint>();
+            List<SPoint> upp = new List<SPoint>();
 
             DA.GetDataList(0, faces);
 
@@ -74,20 +74,20 @@ namespace SuperMesh
                 if (!(f is null))
                 {
                     sGeo.Add(new GH_Mesh(f.Geometry));
-                    uvm.Add(f.GetVertex (f.U0V0));
-                    uvp.Add(f.GetVertex (f.U1V0));
-                    vup.Add(f.GetVertex (f.U1V1));
-                    vum.Add(f.GetVertex (f.U0V1));
+                    umm.Add(f.GetVertex (f.U0V0));
+                    upm.Add(f.GetVertex (f.U1V0));
+                    upp.Add(f.GetVertex (f.U1V1));
+                    ump.Add(f.GetVertex (f.U0V1));
                     pts.AddRange(new SPoint[] { f.GetVertex(f.U0V0), f.GetVertex(f.U1V0), f.GetVertex(f.U1V1) , f.GetVertex(f.U0V1) });
                 }
 
             }
 
             DA.SetDataList(0, pts);
-            DA.SetDataList(1, uvm);
-            DA.SetDataList(2, uvp);
-            DA.SetDataList(3, vup);
-            DA.SetDataList(4, vum);
+            DA.SetDataList(1, umm);
+            DA.SetDataList(2, upm);
+            DA.SetDataList(3, upp);
+            DA.SetDataList(4, ump);
         }
 
         protected override Bitmap Icon
@@ -167,10 +167,10 @@ namespace SuperMesh
             List<SEdge> ul = new List<SEdge>();
             List<SEdge> vu = new List<SEdge>();
             List<SEdge> vd = new List<SEdge>();
-            List<SEdge> un = new List<SEdge>();
-            List<SEdge> us = new List<SEdge>();
-            List<SEdge> vn = new List<SEdge>();
-            List<SEdge> ds = new List<SEdge>();
+            List<SEdge> umm = new List<SEdge>();
+            List<SEdge> upp = new List<SEdge>();
+            List<SEdge> upm = new List<SEdge>();
+            List<SEdge> ump = new List<SEdge>();
 
             DA.GetDataList(0, pts);
 
@@ -200,22 +200,22 @@ namespace SuperMesh
                     }
                     if (!(i.U0V0_DIAGONAL is null))
                     {
-                        un.Add(i.GetEdge(i.U0V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalA));
+                        umm.Add(i.GetEdge(i.U0V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalA));
                         all.Add(i.GetEdge(i.U0V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalA));
                     }
                     if (!(i.U0V1_DIAGONAL is null))
                     {
-                        ds.Add(i.GetEdge(i.U0V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalB));
+                        ump.Add(i.GetEdge(i.U0V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalB));
                         all.Add(i.GetEdge(i.U0V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalB));
                     }
                     if (!(i.U1V1_DIAGONAL is null))
                     {
-                        us.Add(i.GetEdge(i.U1V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalA));
+                        upp.Add(i.GetEdge(i.U1V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalA));
                         all.Add(i.GetEdge(i.U1V1_DIAGONAL, Enumerations.EdgeTypes.DiagonalA));
                     }
                     if (!(i.U1V0_DIAGONAL is null))
                     {
-                        vn.Add(i.GetEdge(i.U1V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalB));
+                        upm.Add(i.GetEdge(i.U1V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalB));
                         all.Add(i.GetEdge(i.U1V0_DIAGONAL, Enumerations.EdgeTypes.DiagonalB));
                     }
                 }
@@ -226,10 +226,10 @@ namespace SuperMesh
             DA.SetDataList(2, ul);
             DA.SetDataList(3, vu);
             DA.SetDataList(4, vd);
-            DA.SetDataList(5, us);
-            DA.SetDataList(6, vn);
-            DA.SetDataList(7, un);
-            DA.SetDataList(8, ds);
+            DA.SetDataList(5, upp);
+            DA.SetDataList(6, upm);
+            DA.SetDataList(7, umm);
+            DA.SetDataList(8, ump);
         }
 
         protected override Bitmap Icon
