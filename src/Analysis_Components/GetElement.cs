@@ -72,9 +72,9 @@ namespace SuperMesh.Analysis_Components
 			DA.GetData(2, ref V);
 
 			outputdata = new List<IGH_Goo>();
-			var rows = inputdata.Paths[inputdata.LongestPathIndex()].Indices.Length;
-			var longestsubpath = inputdata.Paths[inputdata.ShortestPathIndex()].Indices[0];
-			var shortestsubpath = inputdata.Paths[inputdata.LongestPathIndex()].Indices[0];
+			var dimensions = inputdata.Paths[inputdata.LongestPathIndex()].Indices.Length;
+			var min = inputdata.Paths[inputdata.ShortestPathIndex()].Indices[0];
+			var max = inputdata.Paths[inputdata.LongestPathIndex()].Indices[0];
 
 			// Make text appropriate for the type of SuperMesh Element entering the component
 			if (inputdata.Branches[0][0] is SFace)
@@ -105,7 +105,7 @@ namespace SuperMesh.Analysis_Components
 				base.Params.Output[0].Description = "A Single SuperEdge element.";
 			}
 
-			if (rows == 1) // deal with 1D Data Tree
+			if (dimensions == 1) // deal with 1D Data Tree
 			{
 				for (int i = 0; i < inputdata.Branches.Count; i++)
 				{
@@ -149,12 +149,12 @@ namespace SuperMesh.Analysis_Components
 				}
 
 			}
-			else if (rows == 2) // deal with 2D Data Tree
+			else if (dimensions == 2) // deal with 2D Data Tree
 			{
 				outputdata = new List<IGH_Goo>();
 				List<GH_Structure<IGH_Goo>> megalist = new List<GH_Structure<IGH_Goo>>();
 
-				for (int i = longestsubpath; i <= shortestsubpath; i++)
+				for (int i = min; i <= max; i++)
 				{
 					GH_Structure<IGH_Goo> new_GH_DataStructure = new GH_Structure<IGH_Goo>();
 					for (int j = 0; j < inputdata.Branches.Count; j++)
@@ -210,7 +210,7 @@ namespace SuperMesh.Analysis_Components
 					}
 				}
 			}
-			else if (rows > 2)
+			else if (dimensions > 2)
 			{
 				AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Sorry, can't operate on DataTrees with more than two dimensions ({A} or {A;B}).");
 			}
@@ -326,9 +326,9 @@ namespace SuperMesh.Analysis_Components
 			mode_lbl.CheckOnClick = false;
 			mode_lbl.Enabled = false;
 
-			ToolStripMenuItem additive_clickefct = GH_DocumentObject.Menu_AppendItem(menu, "Additive", Menu_AdditiveClicked, true, Mode == true);
+			GH_DocumentObject.Menu_AppendItem(menu, "Additive", Menu_AdditiveClicked, true, Mode == true);
 
-			ToolStripMenuItem subtractive_clickefct = GH_DocumentObject.Menu_AppendItem(menu, "Subtractive", Menu_SubtractiveClicked, true, Mode == false);
+			GH_DocumentObject.Menu_AppendItem(menu, "Subtractive", Menu_SubtractiveClicked, true, Mode == false);
 		}
 		private void Menu_AdditiveClicked(Object sender, EventArgs e)
 		{

@@ -79,7 +79,7 @@ namespace SuperMesh.Analysis_Components
 
             outputdata = new GH_Structure<IGH_Goo>();
 
-            int branchCount = inputdata.Paths[inputdata.LongestPathIndex()].Indices.Length;
+            int dimensions = inputdata.Paths[inputdata.LongestPathIndex()].Indices.Length;
 
             int min = inputdata.Paths[inputdata.ShortestPathIndex()].Indices[0];
             int max = inputdata.Paths[inputdata.LongestPathIndex()].Indices[0];
@@ -115,7 +115,7 @@ namespace SuperMesh.Analysis_Components
             }
 
 
-            if (branchCount == 1)
+            if (dimensions == 1)
             {
                 for (int i = 0; i < inputdata.Branches.Count; i++)
                 {
@@ -153,7 +153,7 @@ namespace SuperMesh.Analysis_Components
                 }
             }
 
-            else if (branchCount == 2)
+            else if (dimensions == 2)
             {
                 List<GH_Structure<IGH_Goo>> elementsByV = new List<GH_Structure<IGH_Goo>>();
 
@@ -210,7 +210,7 @@ namespace SuperMesh.Analysis_Components
 
             }
 
-            else if (branchCount > 2)
+            else if (dimensions > 2)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Sorry, can't operate on DataTrees with more than two dimensions ({A} or {A;B}).");
             }
@@ -246,12 +246,12 @@ namespace SuperMesh.Analysis_Components
 
             if (ShowText)
             {
-                foreach (object destination in Params.Output[0].VolatileData.AllData(true))
+                foreach (object item in Params.Output[0].VolatileData.AllData(true))
                 {
 
-                    if (destination.GetType() == typeof(SPoint))
+                    if (item.GetType() == typeof(SPoint))
                     {
-                        SPoint point = (SPoint)destination;
+                        SPoint point = (SPoint)item;
 
                         RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out double ScreenWorldRatio);
                         if (ScreenWorldRatio > 15)
@@ -262,9 +262,9 @@ namespace SuperMesh.Analysis_Components
                         }
                     }
 
-                    if (destination.GetType() == typeof(SEdge))
+                    if (item.GetType() == typeof(SEdge))
                     {
-                        SEdge edge = (SEdge)destination;
+                        SEdge edge = (SEdge)item;
 
                         RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(edge.Geometry.PointAt(0.5), out double ScreenWorldRatio);
                         if (ScreenWorldRatio > 15)
@@ -297,9 +297,9 @@ namespace SuperMesh.Analysis_Components
 
                     }
 
-                    if (destination.GetType() == typeof(SFace))
+                    if (item.GetType() == typeof(SFace))
                     {
-                        SFace face = (SFace)destination;
+                        SFace face = (SFace)item;
 
                         RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(face.ClippingBox.Center, out double ScreenWorldRatio);
                         if (ScreenWorldRatio > 15)
