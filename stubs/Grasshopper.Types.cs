@@ -58,7 +58,6 @@ namespace Grasshopper.Kernel.Types
     {
         public GH_Boolean() { }
         public GH_Boolean(bool value) : base(value) { }
-        public GH_Boolean(GH_Boolean other) : base(other.Value) { }
     }
 
     public class GH_Integer : GH_Goo<int>

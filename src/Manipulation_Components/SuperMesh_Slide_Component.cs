@@ -42,8 +42,8 @@ namespace SuperMesh.Manipulation_Components
             pManager.AddNumberParameter("Value Pattern", "Values", "Input one or more displacement values to create a plaid/tartan pattern. " +
                 "In case you provide only one displacement value, it will automatically alternate with 0.0.", GH_ParamAccess.list, new double[] { 0.0, 1.0 });
 
-            SMeshParameter manager = Params.Input[0] as SMeshParameter;
-            manager.Hidden = true;
+            SMeshParameter parameter = Params.Input[0] as SMeshParameter;
+            parameter.Hidden = true;
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace SuperMesh.Manipulation_Components
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             SMesh SM = null;
-            GH_Structure<GH_Number> vpattern = new GH_Structure<GH_Number>();
+            GH_Structure<GH_Number> valuePatterns = new GH_Structure<GH_Number>();
             bool relative = false;
 
             DA.GetData(0, ref SM);
@@ -157,65 +157,65 @@ namespace SuperMesh.Manipulation_Components
 
             for (int i = 3; i < Params.Input.Count; i++)
             {
-                List<GH_Number> VPattern = new List<GH_Number>();
+                List<GH_Number> values = new List<GH_Number>();
                 GH_Path path = new GH_Path(i);
 
-                DA.GetDataList(i, VPattern);
-                if (VPattern.Count == 1 && VPattern[0].Value != 0.0) { VPattern.Add(VPattern[0]); VPattern[0] = new GH_Number(0.0); }
-                vpattern.AppendRange(VPattern, path);
+                DA.GetDataList(i, values);
+                if (values.Count == 1 && values[0].Value != 0.0) { values.Add(values[0]); values[0] = new GH_Number(0.0); }
+                valuePatterns.AppendRange(values, path);
             }
 
             for (int i = 0; i < smesh.UCount_Vertices; i++)
             {
                 for (int j = 0; j < smesh.VCount_Vertices; j++)
                 {
-                    SPoint V = smesh.StructuredVertices[i, j];
-                    SEdge ED;
-                    Vector3d EDN;
-                    double IS, NV;
+                    SPoint vertex = smesh.StructuredVertices[i, j];
+                    SEdge edge;
+                    Vector3d axisDirection;
+                    double edgeLength, displacement;
 
                     if (axis == 0)
                     {
-                        NV = vpattern.Branches[j % vpattern.Branches.Count][i % vpattern.Branches[j % vpattern.Branches.Count].Count].Value;
+                        displacement = valuePatterns.Branches[j % valuePatterns.Branches.Count][i % valuePatterns.Branches[j % valuePatterns.Branches.Count].Count].Value;
 
-                        if (i == 0) { ED = V.GetEdge(V.RIGHT_EDGE, Enumerations.EdgeTypes.UEdge); }
-                        else if (i == smesh.UCount_Vertices - 1) { ED = V.GetEdge(V.LEFT_EDGE, Enumerations.EdgeTypes.UEdge); }
+                        if (i == 0) { edge = vertex.GetEdge(vertex.RIGHT_EDGE, Enumerations.EdgeTypes.UEdge); }
+                        else if (i == smesh.UCount_Vertices - 1) { edge = vertex.GetEdge(vertex.LEFT_EDGE, Enumerations.EdgeTypes.UEdge); }
                         else
                         {
-                            if (NV >= 0) { ED = V.GetEdge(V.RIGHT_EDGE, Enumerations.EdgeTypes.UEdge); }
-                            else { ED = V.GetEdge(V.LEFT_EDGE, Enumerations.EdgeTypes.UEdge); }
+                            if (displacement >= 0) { edge = vertex.GetEdge(vertex.RIGHT_EDGE, Enumerations.EdgeTypes.UEdge); }
+                            else { edge = vertex.GetEdge(vertex.LEFT_EDGE, Enumerations.EdgeTypes.UEdge); }
                         }
 
-                        IS = ED.Geometry.Length;
-                        EDN = V.UAxis;
+                        edgeLength = edge.Geometry.Length;
+                        axisDirection = vertex.UAxis;
                     }
 
                     else
                     {
-                        NV = vpattern.Branches[i % vpattern.Branches.Count][j % vpattern.Branches[i % vpattern.Branches.Count].Count].Value;
+                        displacement = valuePatterns.Branches[i % valuePatterns.Branches.Count][j % valuePatterns.Branches[i % valuePatterns.Branches.Count].Count].Value;
 
-                        if (j == 0) { ED = V.GetEdge(V.UP_EDGE, Enumerations.EdgeTypes.VEdge); }
-                        else if (j == smesh.VCount_Vertices - 1) { ED = V.GetEdge(V.DOWN_EDGE, Enumerations.EdgeTypes.VEdge); }
+                        if (j == 0) { edge = vertex.GetEdge(vertex.UP_EDGE, Enumerations.EdgeTypes.VEdge); }
+                        else if (j == smesh.VCount_Vertices - 1) { edge = vertex.GetEdge(vertex.DOWN_EDGE, Enumerations.EdgeTypes.VEdge); }
                         else
                         {
-                            if (NV >= 0) { ED = V.GetEdge(V.UP_EDGE, Enumerations.EdgeTypes.VEdge); }
-                            else { ED = V.GetEdge(V.DOWN_EDGE, Enumerations.EdgeTypes.VEdge); }
+                            if (displacement >= 0) { edge = vertex.GetEdge(vertex.UP_EDGE, Enumerations.EdgeTypes.VEdge); }
+                            else { edge = vertex.GetEdge(vertex.DOWN_EDGE, Enumerations.EdgeTypes.VEdge); }
                         }
 
 
-                        IS = ED.Geometry.Length;
-                        EDN = V.VAxis;
+                        edgeLength = edge.Geometry.Length;
+                        axisDirection = vertex.VAxis;
                     }
 
 
 
                     if (relative == true)
                     {
-                        smesh.StructuredVertices[i, j].Location = V.InitialLocation + EDN * (IS * NV);
+                        smesh.StructuredVertices[i, j].Location = vertex.InitialLocation + axisDirection * (edgeLength * displacement);
                     }
                     else
                     {
-                        smesh.StructuredVertices[i, j].Location = V.InitialLocation + EDN * NV;
+                        smesh.StructuredVertices[i, j].Location = vertex.InitialLocation + axisDirection * displacement;
                     }
 
                 }

@@ -111,8 +111,7 @@ namespace SuperMesh.Pattern_Making_Components
 
                         for (int u = 0; u < normLoop.Count; u++)
                         {
-                        GH_Boolean tempBool = new GH_Boolean(temp[u % temp.Count]);
-                        if (tempBool.Value)
+                        if (temp[u % temp.Count].Value)
                         {
                             TrueData.Append(normalizedLoopTree.Branches[n][u], pth);
                         }
@@ -171,8 +170,7 @@ namespace SuperMesh.Pattern_Making_Components
 
                         for (int u = 0; u < normLoop.Count; u++)
                         {
-                            GH_Boolean tempBool = new GH_Boolean(temp[u % temp.Count]);
-                            if (tempBool.Value)
+                            if (temp[u % temp.Count].Value)
                             {
                                 TrueData.Append(normalizedLoopTree.Branches[n][u], pth);
                             }
@@ -189,8 +187,8 @@ namespace SuperMesh.Pattern_Making_Components
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Sorry, can't operate on DataTrees with more than two dimensions ({A} or {A;B}).");
             }
 
-            IGH_PreviewObject patternParam = (IGH_PreviewObject)Params.Input[0];
-            patternParam.Hidden = true;
+            IGH_PreviewObject dataParam = (IGH_PreviewObject)Params.Input[0];
+            dataParam.Hidden = true;
 
             DA.SetDataTree(0, TrueData);
             DA.SetDataTree(1, FalseData);
