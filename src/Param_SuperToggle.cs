@@ -46,7 +46,7 @@ namespace SuperMesh
 
         public override void CreateAttributes()
         {
-            m_attributes = new DummyParameterAttributes(this);
+            m_attributes = new SuperToggleAttributes(this);
         }
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
@@ -132,7 +132,7 @@ namespace SuperMesh
         // Attributes //
         // ---------- //
 
-        public class DummyParameterAttributes : GH_Attributes<SuperToggle>
+        public class SuperToggleAttributes : GH_Attributes<SuperToggle>
         {
             public PointF DragStart;
             public PointF DragEnd;
@@ -167,28 +167,28 @@ namespace SuperMesh
                 Owner.ExpireSolution(true);
             }
 
-            public DummyParameterAttributes(SuperToggle owner) : base(owner)
+            public SuperToggleAttributes(SuperToggle owner) : base(owner)
             { }
 
             protected override void Layout()
             {
-                Bounds = new RectangleF(Pivot, new SizeF(80, 22 + 22 * Owner.Values.Count));
+                Bounds = new RectangleF(Pivot, new SizeF(80, Top_Buttons_Height + 22 * Owner.Values.Count));
 
                 Rectangle ownerBounds = GH_Convert.ToRectangle(Bounds);
 
                 PlusButton = ownerBounds;
-                PlusButton.Height = 22;
+                PlusButton.Height = Top_Buttons_Height;
                 PlusButton.Width = (int)Bounds.Width / 2;
                 PlusButton.Inflate(-2, -2);
 
                 MinusButton = ownerBounds;
-                MinusButton.Height = 22;
+                MinusButton.Height = Top_Buttons_Height;
                 MinusButton.X = ownerBounds.X + (int)Bounds.Width / 2;
                 MinusButton.Width = (int)Bounds.Width / 2;
                 MinusButton.Inflate(-2, -2);
 
                 ButtonRectangles.Clear();
-                for (int i = 0; i < (Owner as SuperToggle).Values.Count; i++)
+                for (int i = 0; i < Owner.Values.Count; i++)
                 {
                     AddButton(Pivot, (int)Bounds.Width, 22, i);
                 }
@@ -284,10 +284,7 @@ namespace SuperMesh
             {
                 if (e.Button == MouseButtons.Left)
                 {
-                    RectangleF control_bounds = PlusButton;
-                    RectangleF control_bounds2 = MinusButton;
-
-                    if (control_bounds.Contains(e.CanvasLocation) || control_bounds2.Contains(e.CanvasLocation))
+                    if (PlusButton.Contains(e.CanvasLocation) || MinusButton.Contains(e.CanvasLocation))
                     {
                         DragStart = e.CanvasLocation;
                     }
@@ -300,10 +297,7 @@ namespace SuperMesh
             {
                 if (e.Button == MouseButtons.Left)
                 {
-                    RectangleF control_bounds = PlusButton;
-                    RectangleF control_bounds2 = MinusButton;
-
-                    if (control_bounds.Contains(e.CanvasLocation))
+                    if (PlusButton.Contains(e.CanvasLocation))
                     {
                         DragEnd = e.CanvasLocation;
 
@@ -318,7 +312,7 @@ namespace SuperMesh
                         }
                         return GH_ObjectResponse.Handled;
                     }
-                    else if (control_bounds2.Contains(e.CanvasLocation))
+                    else if (MinusButton.Contains(e.CanvasLocation))
                     {
                         DragEnd = e.CanvasLocation;
 

@@ -42,9 +42,9 @@ namespace SuperMesh.Tests
             Assert.Equal(objects.Count, objects.Select(o => o.ComponentGuid).Distinct().Count());
         }
 
-        private static SuperToggle.DummyParameterAttributes LaidOut(SuperToggle toggle)
+        private static SuperToggle.SuperToggleAttributes LaidOut(SuperToggle toggle)
         {
-            var attributes = (SuperToggle.DummyParameterAttributes)toggle.Attributes;
+            var attributes = (SuperToggle.SuperToggleAttributes)toggle.Attributes;
             attributes.Pivot = new PointF(10, 10);
             attributes.PerformLayout();
             return attributes;
