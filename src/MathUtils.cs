@@ -38,39 +38,39 @@ namespace SuperMesh
         }
         public static int[] LoopToMatrixTransform(int LoopCount, int ItemCount, int UCount, int[] Li)
         {
-            //Braking the transform in half to locate the Loop's center
-            int halfUCount = ItemCount / UCount;
+            //The V count of the matrix the loops come from
+            int VCount = ItemCount / UCount;
 
             //Setting final indeces container
-            int Ui = Li[0];
-            int Vi = Li[1];
+            int LoopIndex = Li[0];
+            int ItemIndex = Li[1];
             int newU = 0;
             int newV = 0;
 
             //RIGHT edge phase (includes the 'hidden right corner')
-            if (Vi < (UCount - 2 * Ui))
+            if (ItemIndex < (UCount - 2 * LoopIndex))
             {
-                newU = Vi + Ui;
-                newV = Ui;
+                newU = ItemIndex + LoopIndex;
+                newV = LoopIndex;
             }
             //TOP edge phase
-            if (Vi >= (UCount - 2 * Ui) && Vi < ((UCount - 2 * Ui) + (halfUCount - 2 - 2 * Ui)))
+            if (ItemIndex >= (UCount - 2 * LoopIndex) && ItemIndex < ((UCount - 2 * LoopIndex) + (VCount - 2 - 2 * LoopIndex)))
             {
-                newU = UCount - 1 - Ui;
-                newV = Vi - (UCount - 3 * Ui) + 1;
+                newU = UCount - 1 - LoopIndex;
+                newV = ItemIndex - (UCount - 3 * LoopIndex) + 1;
 
             }
             //LEFT edge phase (includes the 'hidden left corner')
-            if (Vi >= ((UCount - 2 * Ui) + (halfUCount - 2 - 2 * Ui)) && Vi < (2 * (UCount - 2 * Ui) + (halfUCount - 2 - 2 * Ui)))
+            if (ItemIndex >= ((UCount - 2 * LoopIndex) + (VCount - 2 - 2 * LoopIndex)) && ItemIndex < (2 * (UCount - 2 * LoopIndex) + (VCount - 2 - 2 * LoopIndex)))
             {
-                newU = ((UCount-2*Ui)+ (UCount-Ui) + (halfUCount - 2 - 2 * Ui)) -1-Vi;
-                newV = halfUCount - 1 - Ui; 
+                newU = ((UCount-2*LoopIndex)+ (UCount-LoopIndex) + (VCount - 2 - 2 * LoopIndex)) -1-ItemIndex;
+                newV = VCount - 1 - LoopIndex; 
             }
             //BOTOM edge phase
-            if (Vi >= (2 * (UCount - 2 * Ui) + (halfUCount - 2 - 2 * Ui)))
+            if (ItemIndex >= (2 * (UCount - 2 * LoopIndex) + (VCount - 2 - 2 * LoopIndex)))
             {
-                newU = Ui;
-                newV = 2*(UCount-2*Ui) + (halfUCount - 2 - 2 * Ui) + (halfUCount - Ui-Vi) - 2;
+                newU = LoopIndex;
+                newV = 2*(UCount-2*LoopIndex) + (VCount - 2 - 2 * LoopIndex) + (VCount - LoopIndex-ItemIndex) - 2;
             }
             
             return new int[] { newU, newV };

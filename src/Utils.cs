@@ -91,15 +91,15 @@ namespace SuperMesh
                 SEdge edge = item as SEdge;
                 if (edge.Direction == EdgeTypes.UEdge)
                 {
-                    return MathUtils.MatrixToLoopTransform(sm.UCount_Faces, sm.VCount_Vertices, (item as SEdge).StructuredIndex);
+                    return MathUtils.MatrixToLoopTransform(sm.UCount_Faces, sm.VCount_Vertices, edge.StructuredIndex);
                 }
                 else if (edge.Direction == EdgeTypes.VEdge)
                 {
-                    return MathUtils.MatrixToLoopTransform(sm.UCount_Vertices, sm.VCount_Faces, (item as SEdge).StructuredIndex);
+                    return MathUtils.MatrixToLoopTransform(sm.UCount_Vertices, sm.VCount_Faces, edge.StructuredIndex);
                 }
                 else if (edge.Direction == EdgeTypes.DiagonalA || edge.Direction == EdgeTypes.DiagonalB)
                 {
-                    return MathUtils.MatrixToLoopTransform(sm.UCount_Faces, sm.VCount_Faces, (item as SEdge).StructuredIndex);
+                    return MathUtils.MatrixToLoopTransform(sm.UCount_Faces, sm.VCount_Faces, edge.StructuredIndex);
                 }
             }
 
