@@ -64,7 +64,7 @@ namespace SuperMesh
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             //Create generic variables to store input
-            List<SMesh> MeshTree = new List<SMesh>();
+            List<SMesh> Meshes = new List<SMesh>();
             int offsetU = 0, offsetV = 0, width = 1;
 
 
@@ -81,12 +81,12 @@ namespace SuperMesh
             GH_Structure<SFace> Triangles_B_Out = new GH_Structure<SFace>();
 
             //Retrieve the data from the input parameters
-            DA.GetDataList(0, MeshTree);
+            DA.GetDataList(0, Meshes);
             DA.GetData(1, ref offsetU);
             DA.GetData(2, ref offsetV);
             DA.GetData(3, ref width);
 
-            foreach (SMesh mesh in MeshTree)
+            foreach (SMesh mesh in Meshes)
             {
                 int elStartU = 0, elEndU = 0, elStartV = 0, elEndV = 0, UResE = 0, VResE = 0;
 
@@ -131,13 +131,13 @@ namespace SuperMesh
                             * useful in case of multi-mesh input.
                             */
                             GH_Path branch = new GH_Path();
-                            if (MeshTree.Count == 1)
+                            if (Meshes.Count == 1)
                             {
                                 branch = new GH_Path(v);
                             }
-                            else if (MeshTree.Count > 1)
+                            else if (Meshes.Count > 1)
                             {
-                                branch = new GH_Path(MeshTree.IndexOf(mesh), (int)v);
+                                branch = new GH_Path(Meshes.IndexOf(mesh), v);
                             }
 
                             //if u is aligned with the outer edge (while not changing in the outer edge itself)
@@ -279,13 +279,13 @@ namespace SuperMesh
                     for (int b = 0; b < Math.Min(width, Math.Min(UResE - offsetU, VResE - offsetV) + 1); b++)
                     {
                         GH_Path branch = new GH_Path();
-                        if (MeshTree.Count == 1)
+                        if (Meshes.Count == 1)
                         {
                             branch = new GH_Path(b);
                         }
-                        else if (MeshTree.Count > 1)
+                        else if (Meshes.Count > 1)
                         {
-                            branch = new GH_Path(MeshTree.IndexOf(mesh), (int)b);
+                            branch = new GH_Path(Meshes.IndexOf(mesh), b);
                         }
 
                         List<SEdge> Loop = new List<SEdge>();

@@ -11,7 +11,7 @@ namespace SuperMesh
 {
     public class SuperMeshExtract : GH_Component
     {
-        public string ComponentType;
+        public string ElementType;
         public bool ShowText;
         public GH_Path path;
         public List<SMesh> SMeshList = new List<SMesh>();
@@ -63,7 +63,7 @@ namespace SuperMesh
 
             Message = " Right Click...";
 
-            switch (ComponentType)
+            switch (ElementType)
             {
                 case "SuperPoints":
                     Pts = new GH_Structure<SPoint>();
@@ -295,14 +295,14 @@ namespace SuperMesh
 
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
-            writer.SetString("Component Type", ComponentType);
+            writer.SetString("Component Type", ElementType);
 
             return base.Write(writer);
         }
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
-            ComponentType = reader.GetString("Component Type");
+            ElementType = reader.GetString("Component Type");
 
             return base.Read(reader);
         }
@@ -314,28 +314,28 @@ namespace SuperMesh
             titlemenuitem.CheckOnClick = false;
             titlemenuitem.Enabled = false;
 
-            var SVerticesItem = Menu_AppendItem(menu, "SuperPoints", Menu_SVerticesClicked, true, ComponentType == "SuperPoints");
+            var SVerticesItem = Menu_AppendItem(menu, "SuperPoints", Menu_SVerticesClicked, true, ElementType == "SuperPoints");
             SVerticesItem.CheckOnClick = true;
-            var UEdgesItem = Menu_AppendItem(menu, "SuperEdges-U", Menu_UEdgesClicked, true, ComponentType == "SuperEdges-U");
+            var UEdgesItem = Menu_AppendItem(menu, "SuperEdges-U", Menu_UEdgesClicked, true, ElementType == "SuperEdges-U");
             UEdgesItem.CheckOnClick = true;
-            var VEdgesItem = Menu_AppendItem(menu, "SuperEdges-V", Menu_VEdgesClicked, true, ComponentType == "SuperEdges-V");
+            var VEdgesItem = Menu_AppendItem(menu, "SuperEdges-V", Menu_VEdgesClicked, true, ElementType == "SuperEdges-V");
             VEdgesItem.CheckOnClick = true;
-            var DiagAEdgesItem = Menu_AppendItem(menu, "Diagonals A", Menu_DiagAEdgesClicked, true, ComponentType == "SuperEdges-Diagonals A");
+            var DiagAEdgesItem = Menu_AppendItem(menu, "Diagonals A", Menu_DiagAEdgesClicked, true, ElementType == "SuperEdges-Diagonals A");
             DiagAEdgesItem.CheckOnClick = true;
-            var DiagBEdgesItem = Menu_AppendItem(menu, "Diagonals B", Menu_DiagBEdgesClicked, true, ComponentType == "SuperEdges-Diagonals B");
+            var DiagBEdgesItem = Menu_AppendItem(menu, "Diagonals B", Menu_DiagBEdgesClicked, true, ElementType == "SuperEdges-Diagonals B");
             DiagBEdgesItem.CheckOnClick = true;
-            var SFacesItem = Menu_AppendItem(menu, "SuperFaces", Menu_FacesClicked, true, ComponentType == "SuperFaces");
+            var SFacesItem = Menu_AppendItem(menu, "SuperFaces", Menu_FacesClicked, true, ElementType == "SuperFaces");
             SFacesItem.CheckOnClick = true;
-            var TrianglesAItem = Menu_AppendItem(menu, "Triangulated SuperFaces A", Menu_TrianglesAClicked, true, ComponentType == "SuperFaces-Triangles A");
+            var TrianglesAItem = Menu_AppendItem(menu, "Triangulated SuperFaces A", Menu_TrianglesAClicked, true, ElementType == "SuperFaces-Triangles A");
             TrianglesAItem.CheckOnClick = true;
-            var TrianglesBItem = Menu_AppendItem(menu, "Triangulated SuperFaces B", Menu_TrianglesBClicked, true, ComponentType == "SuperFaces-Triangles B");
+            var TrianglesBItem = Menu_AppendItem(menu, "Triangulated SuperFaces B", Menu_TrianglesBClicked, true, ElementType == "SuperFaces-Triangles B");
             TrianglesBItem.CheckOnClick = true;
         }
         private void Menu_SVerticesClicked(Object sender, EventArgs e)
         {
             RecordUndoEvent("Pick SuperVertices");
 
-            ComponentType = "SuperPoints";
+            ElementType = "SuperPoints";
 
             ExpireSolution(true);
         }
@@ -343,7 +343,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperEdges-U");
 
-            ComponentType = "SuperEdges-U";
+            ElementType = "SuperEdges-U";
 
             ExpireSolution(true);
         }
@@ -351,7 +351,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperEdges-V");
 
-            ComponentType = "SuperEdges-V";
+            ElementType = "SuperEdges-V";
 
             ExpireSolution(true);
         }
@@ -359,7 +359,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperEdges-Diagonals A");
 
-            ComponentType = "SuperEdges-Diagonals A";
+            ElementType = "SuperEdges-Diagonals A";
 
             ExpireSolution(true);
         }
@@ -367,7 +367,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperEdges-Diagonals B");
 
-            ComponentType = "SuperEdges-Diagonals B";
+            ElementType = "SuperEdges-Diagonals B";
 
             ExpireSolution(true);
         }
@@ -375,7 +375,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperFaces");
 
-            ComponentType = "SuperFaces";
+            ElementType = "SuperFaces";
 
             ExpireSolution(true);
         }
@@ -383,7 +383,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperFaces-Triangles A");
 
-            ComponentType = "SuperFaces-Triangles A";
+            ElementType = "SuperFaces-Triangles A";
 
             ExpireSolution(true);
         }
@@ -391,7 +391,7 @@ namespace SuperMesh
         {
             RecordUndoEvent("Pick SuperFaces-Triangles B");
 
-            ComponentType = "SuperFaces-Triangles B";
+            ElementType = "SuperFaces-Triangles B";
 
             ExpireSolution(true);
         }

@@ -61,12 +61,12 @@ namespace SuperMesh
                 {
                     if (i % U < U - 1)
                     {
-                        points.Add((Point3d)mesh.Vertices[mesh.Faces[i].A]);
+                        points.Add(mesh.Vertices[mesh.Faces[i].A]);
                     }
                     else
                     {
-                        points.Add((Point3d)mesh.Vertices[mesh.Faces[i].A]);
-                        points.Add((Point3d)mesh.Vertices[mesh.Faces[i].B]);
+                        points.Add(mesh.Vertices[mesh.Faces[i].A]);
+                        points.Add(mesh.Vertices[mesh.Faces[i].B]);
                     }
                 }
             }
@@ -77,12 +77,12 @@ namespace SuperMesh
                 {
                     if (i % U < U - 1)
                     {
-                        points.Add((Point3d)mesh.Vertices[mesh.Faces[i].D]);
+                        points.Add(mesh.Vertices[mesh.Faces[i].D]);
                     }
                     else
                     {
-                        points.Add((Point3d)mesh.Vertices[mesh.Faces[i].D]);
-                        points.Add((Point3d)mesh.Vertices[mesh.Faces[i].C]);
+                        points.Add(mesh.Vertices[mesh.Faces[i].D]);
+                        points.Add(mesh.Vertices[mesh.Faces[i].C]);
                     }
                 }
             }

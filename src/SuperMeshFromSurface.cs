@@ -40,25 +40,25 @@ namespace SuperMesh
             //Basic function - sample the mesh according to given UV resolutions.
 
             //Create generic variables to store input
-            Surface sFace = null;
+            Surface surface = null;
             int U = 10;
             int V = 10;
             System.Collections.Generic.List<Grasshopper.Kernel.Types.GH_Point> points = new System.Collections.Generic.List<Grasshopper.Kernel.Types.GH_Point>();
 
             //Retrieve the data from the input parameters
-            DA.GetData(0, ref sFace);
+            DA.GetData(0, ref surface);
             DA.GetData(1, ref U);
             DA.GetData(2, ref V);
 
-            if (sFace != null)
+            if (surface != null)
             {
                 //Make the input parameter hidden to clear the canvas - remove preview
                 IGH_PreviewObject parameter = (IGH_PreviewObject)Params.Input[0];
                 parameter.Hidden = true;
 
                 //Retrieve the domain of the input surface
-                Interval surfaceDomainU = sFace.Domain(0);
-                Interval surfaceDomainV = sFace.Domain(1);
+                Interval surfaceDomainU = surface.Domain(0);
+                Interval surfaceDomainV = surface.Domain(1);
 
                 //Calculate the step size
                 double stepU = (surfaceDomainU.T1 - surfaceDomainU.T0) / U;
@@ -75,7 +75,7 @@ namespace SuperMesh
                         //Evaluate the surface at the current U and V position, retrieve the point and tangents
                         Point3d p;
                         Vector3d[] derivative = new Vector3d[0];
-                        sFace.Evaluate(surfaceDomainU.T0 + i * stepU, surfaceDomainV.T0 + j * stepV, 0, out p, out derivative);
+                        surface.Evaluate(surfaceDomainU.T0 + i * stepU, surfaceDomainV.T0 + j * stepV, 0, out p, out derivative);
 
                         //Append the retrieved point UV sorted list of vertices in the SuperMesh
                         sMesh.AddVertex(p, i, j);

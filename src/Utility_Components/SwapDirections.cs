@@ -49,7 +49,7 @@ namespace SuperMesh.Utility_Components
         /// <param name="DA">The DA object is used to retrieve from inputs and store in outputs.</param>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            Surface inputSrf = null; ;
+            Surface inputSrf = null;
             DA.GetData(0, ref inputSrf);
 
             Surface outputSrf = (Surface)inputSrf.Duplicate();
