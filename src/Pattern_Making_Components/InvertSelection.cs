@@ -60,7 +60,7 @@ namespace SuperMesh.Pattern_Making_Components
                 FaceTypes faceType = FaceTypes.None;
 
                 SMesh sourceMesh = new SMesh();
-                bool[,] doubleArray = null;
+                bool[,] selected = null;
 
                 if (dataType == typeof(SEdge))
                 {
@@ -70,17 +70,17 @@ namespace SuperMesh.Pattern_Making_Components
 
                     if (edgeType == EdgeTypes.UEdge)
                     {
-                        doubleArray = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Vertices];
+                        selected = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Vertices];
                     }
 
                     else if (edgeType == EdgeTypes.VEdge)
                     {
-                        doubleArray = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Faces];
+                        selected = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Faces];
                     }
 
                     else
                     {
-                        doubleArray = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
+                        selected = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
                     }
                 }
 
@@ -88,7 +88,7 @@ namespace SuperMesh.Pattern_Making_Components
                 {
                     SPoint sPoint = (SPoint)data.get_Branch(0)[0];
                     sourceMesh = sPoint.BelongsTo;
-                    doubleArray = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Vertices];
+                    selected = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Vertices];
                 }
 
                 else if (dataType == typeof(SFace))
@@ -97,10 +97,10 @@ namespace SuperMesh.Pattern_Making_Components
                     faceType = sFace.Type;
                     sourceMesh = sFace.BelongsTo;
 
-                    doubleArray = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
+                    selected = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
                 }
 
-                if (doubleArray != null)
+                if (selected != null)
                 {
                     for (int i = 0; i < data.Branches.Count; i++)
                     {
@@ -129,73 +129,61 @@ namespace SuperMesh.Pattern_Making_Components
                                 tempIndex = temp.StructuredIndex;
                             }                            
 
-                            doubleArray[tempIndex[0], tempIndex[1]] = true;
+                            selected[tempIndex[0], tempIndex[1]] = true;
                         }
                     }
 
-                    for (int i = 0; i < doubleArray.GetLength(0); i++)
+                    for (int i = 0; i < selected.GetLength(0); i++)
                     {
-                        for (int j = 0; j < doubleArray.GetLength(1); j++)
+                        for (int j = 0; j < selected.GetLength(1); j++)
                         {
                             GH_Path path = new GH_Path(i);
 
-                            if (doubleArray[i, j] != true)
+                            if (selected[i, j] != true)
                             {
                                 if (dataType == typeof(SEdge))
                                 {
-                                    SEdge dummy;
-
                                     if (edgeType == EdgeTypes.UEdge)
                                     {
-                                        dummy = sourceMesh.UEdges[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.UEdges[i, j], path);
                                     }
 
                                     else if (edgeType == EdgeTypes.VEdge)
                                     {
-                                        dummy = sourceMesh.VEdges[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.VEdges[i, j], path);
                                     }
 
                                     else if (edgeType == EdgeTypes.DiagonalA)
                                     {
-                                        dummy = sourceMesh.DiagonalsA[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.DiagonalsA[i, j], path);
                                     }
 
                                     else if (edgeType == EdgeTypes.DiagonalB)
                                     {
-                                        dummy = sourceMesh.DiagonalsB[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.DiagonalsB[i, j], path);
                                     }
                                 }
 
                                 else if (dataType == typeof(SPoint))
                                 {
-                                    SPoint dummy = sourceMesh.StructuredVertices[i, j];
-                                    newdata.Append(dummy, path);
+                                    newdata.Append(sourceMesh.StructuredVertices[i, j], path);
                                 }
 
                                 else if (dataType == typeof(SFace))
                                 {
-                                    SFace dummy;
-
                                     if (faceType == FaceTypes.Quad)
                                     {
-                                        dummy = sourceMesh.StructuredFaces[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.StructuredFaces[i, j], path);
                                     }
 
                                     else if (faceType == FaceTypes.TriangleA)
                                     {
-                                        dummy = sourceMesh.SplitFacesA[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.SplitFacesA[i, j], path);
                                     }
 
                                     else if (faceType == FaceTypes.TriangleB)
                                     {
-                                        dummy = sourceMesh.SplitFacesB[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.SplitFacesB[i, j], path);
                                     }
                                 }
                             }
@@ -232,7 +220,7 @@ namespace SuperMesh.Pattern_Making_Components
                     FaceTypes faceType = FaceTypes.None;
 
                     SMesh sourceMesh = new SMesh();
-                    bool[,] doubleArray = null;
+                    bool[,] selected = null;
 
                     if (dataType == typeof(SEdge))
                     {
@@ -242,17 +230,17 @@ namespace SuperMesh.Pattern_Making_Components
 
                         if (edgeType == EdgeTypes.UEdge)
                         {
-                            doubleArray = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Vertices];
+                            selected = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Vertices];
                         }
 
                         else if (edgeType == EdgeTypes.VEdge)
                         {
-                            doubleArray = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Faces];
+                            selected = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Faces];
                         }
 
                         else
                         {
-                            doubleArray = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
+                            selected = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
                         }
                     }
 
@@ -260,7 +248,7 @@ namespace SuperMesh.Pattern_Making_Components
                     {
                         SPoint sPoint = (SPoint)tempData.get_Branch(0)[0];
                         sourceMesh = sPoint.BelongsTo;
-                        doubleArray = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Vertices];
+                        selected = new bool[sourceMesh.UCount_Vertices, sourceMesh.VCount_Vertices];
                     }
 
                     else if (dataType == typeof(SFace))
@@ -269,10 +257,10 @@ namespace SuperMesh.Pattern_Making_Components
                         faceType = sFace.Type;
                         sourceMesh = sFace.BelongsTo;
 
-                        doubleArray = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
+                        selected = new bool[sourceMesh.UCount_Faces, sourceMesh.VCount_Faces];
                     }
 
-                    if (doubleArray != null)
+                    if (selected != null)
                     {
                         for (int i = 0; i < tempData.Branches.Count; i++)
                         {
@@ -301,74 +289,61 @@ namespace SuperMesh.Pattern_Making_Components
                                     tempIndex = temp.StructuredIndex;
                                 }
 
-                                doubleArray[tempIndex[0], tempIndex[1]] = true;
+                                selected[tempIndex[0], tempIndex[1]] = true;
                             }
                         }
 
-                        for (int i = 0; i < doubleArray.GetLength(0); i++)
+                        for (int i = 0; i < selected.GetLength(0); i++)
                         {
-                            for (int j = 0; j < doubleArray.GetLength(1); j++)
+                            for (int j = 0; j < selected.GetLength(1); j++)
                             {
                                 GH_Path path = new GH_Path(new int[] { k, i });
 
-                                if (doubleArray[i, j] != true)
+                                if (selected[i, j] != true)
                                 {
                                     if (dataType == typeof(SEdge))
                                     {
-                                        SEdge dummy;
-
                                         if (edgeType == EdgeTypes.UEdge)
                                         {
-                                            dummy = sourceMesh.UEdges[i, j];
-
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.UEdges[i, j], path);
                                         }
 
                                         else if (edgeType == EdgeTypes.VEdge)
                                         {
-                                            dummy = sourceMesh.VEdges[i, j];
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.VEdges[i, j], path);
                                         }
 
                                         else if (edgeType == EdgeTypes.DiagonalA)
                                         {
-                                            dummy = sourceMesh.DiagonalsA[i, j];
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.DiagonalsA[i, j], path);
                                         }
 
                                         else if (edgeType == EdgeTypes.DiagonalB)
                                         {
-                                            dummy = sourceMesh.DiagonalsB[i, j];
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.DiagonalsB[i, j], path);
                                         }
                                     }
 
                                     else if (dataType == typeof(SPoint))
                                     {
-                                        SPoint dummy = sourceMesh.StructuredVertices[i, j];
-                                        newdata.Append(dummy, path);
+                                        newdata.Append(sourceMesh.StructuredVertices[i, j], path);
                                     }
 
                                     else if (dataType == typeof(SFace))
                                     {
-                                        SFace dummy;
-
                                         if (faceType == FaceTypes.Quad)
                                         {
-                                            dummy = sourceMesh.StructuredFaces[i, j];
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.StructuredFaces[i, j], path);
                                         }
 
                                         else if (faceType == FaceTypes.TriangleA)
                                         {
-                                            dummy = sourceMesh.SplitFacesA[i, j];
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.SplitFacesA[i, j], path);
                                         }
 
                                         else if (faceType == FaceTypes.TriangleB)
                                         {
-                                            dummy = sourceMesh.SplitFacesB[i, j];
-                                            newdata.Append(dummy, path);
+                                            newdata.Append(sourceMesh.SplitFacesB[i, j], path);
                                         }
                                     }
                                 }
