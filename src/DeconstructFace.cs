@@ -82,7 +82,7 @@ namespace SuperMesh
       List<SFace> Faces_U_Positive = new List<SFace>();
       List<SFace> Faces_V_Negative = new List<SFace>();
       List<SFace> Faces_V_Positive = new List<SFace>();
-      List<SFace> Faces_U_Nagative_V_Negative = new List<SFace>();
+      List<SFace> Faces_U_Negative_V_Negative = new List<SFace>();
       List<SFace> Faces_U_Positive_V_Negative = new List<SFace>();
       List<SFace> Faces_U_Positive_V_Positive = new List<SFace>();
       List<SFace> Faces_U_Negative_V_Positive = new List<SFace>();
@@ -133,9 +133,9 @@ namespace SuperMesh
 
           if (Face.U0V0_Face != null)
           {
-            Faces_U_Nagative_V_Negative.Add(Face.GetFace(Face.U0V0_Face));
+            Faces_U_Negative_V_Negative.Add(Face.GetFace(Face.U0V0_Face));
           }
-          else { Faces_U_Nagative_V_Negative.Add(null); }
+          else { Faces_U_Negative_V_Negative.Add(null); }
 
           if (Face.U1V0_Face != null)
           {
@@ -178,7 +178,7 @@ namespace SuperMesh
       DA.SetDataList(12, Faces_U_Positive);
       DA.SetDataList(13, Faces_V_Negative);
       DA.SetDataList(14, Faces_V_Positive);
-      DA.SetDataList(15, Faces_U_Nagative_V_Negative);
+      DA.SetDataList(15, Faces_U_Negative_V_Negative);
       DA.SetDataList(16, Faces_U_Positive_V_Negative);
       DA.SetDataList(17, Faces_U_Positive_V_Positive);
       DA.SetDataList(18, Faces_U_Negative_V_Positive);

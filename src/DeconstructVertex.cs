@@ -110,8 +110,8 @@ namespace SuperMesh
             }
             for (int i = 1; i < Params.Output.Count; i++)
             {
-                IGH_PreviewObject iGH_Item = (IGH_PreviewObject)Params.Output[i];
-                iGH_Item.Hidden = true;
+                IGH_PreviewObject outputParam = (IGH_PreviewObject)Params.Output[i];
+                outputParam.Hidden = true;
             }
             DA.SetDataList(0, ptOut);
             DA.SetDataList(1, pOut);

@@ -31,8 +31,8 @@ namespace SuperMesh
         {
             pManager.AddParameter(new DataTypes.SEdgeParameter(), "SuperEdge", "SEdges", "The SuperEdge(s) to deconstruct.", GH_ParamAccess.list);
 
-            SEdgeParameter E1 = (SEdgeParameter)Params.Input[0];
-            E1.Hidden = true;
+            SEdgeParameter parameter = (SEdgeParameter)Params.Input[0];
+            parameter.Hidden = true;
         }
 
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)

@@ -87,27 +87,27 @@ namespace SuperMesh.Analysis_Components
             }
             else if (PathLength == 2)
             {
-                List<GH_Structure<IGH_Goo>> columns = new List<GH_Structure<IGH_Goo>>();
+                List<GH_Structure<IGH_Goo>> groups = new List<GH_Structure<IGH_Goo>>();
                 for (int i = ShortestIndex; i <= LongestIndex; i++)
                 {
-                    GH_Structure<IGH_Goo> column = new GH_Structure<IGH_Goo>();
+                    GH_Structure<IGH_Goo> group = new GH_Structure<IGH_Goo>();
                     for (int j = 0; j < inputdata.Branches.Count; j++)
                     {
                         if (inputdata.Paths[j].Indices[0] == i)
                         {
-                            column.AppendRange(inputdata.Branches[j], new GH_Path(inputdata.Paths[j].Indices[1]));
+                            group.AppendRange(inputdata.Branches[j], new GH_Path(inputdata.Paths[j].Indices[1]));
                         }
                     }
-                    columns.Add(column);
+                    groups.Add(group);
                 }
 
-                for (int k = 0; k < columns.Count; k++)
+                for (int k = 0; k < groups.Count; k++)
                 {
-                    GH_Structure<IGH_Goo> Column = columns[k];
-                    for (int i = 0; i < Column.Branches.Count; i++)
+                    GH_Structure<IGH_Goo> group = groups[k];
+                    for (int i = 0; i < group.Branches.Count; i++)
                     {
                         GH_Path path = new GH_Path(k, i);
-                        List<IGH_Goo> goolist = Column.Branches[i];
+                        List<IGH_Goo> goolist = group.Branches[i];
                         for (int j = 0; j < goolist.Count; j++)
                         {
                             IGH_Goo goo = goolist[j];

@@ -155,7 +155,7 @@ namespace SuperMesh.Analysis_Components
 
             else if (dimensions == 2)
             {
-                List<GH_Structure<IGH_Goo>> elementsByV = new List<GH_Structure<IGH_Goo>>();
+                List<GH_Structure<IGH_Goo>> groups = new List<GH_Structure<IGH_Goo>>();
 
                 for (int i = min; i <= max; i++)
                 {
@@ -166,12 +166,12 @@ namespace SuperMesh.Analysis_Components
                         if (inputdata.Paths[j].Indices[0] == i) { subtree.AppendRange(inputdata.Branches[j], new GH_Path(inputdata.Paths[j].Indices[1])); }
                     }
 
-                    elementsByV.Add(subtree);
+                    groups.Add(subtree);
                 }
 
-                for (int i = 0; i < elementsByV.Count; i++)
+                for (int i = 0; i < groups.Count; i++)
                 {
-                    GH_Structure<IGH_Goo> tree = elementsByV[i];
+                    GH_Structure<IGH_Goo> tree = groups[i];
 
                     for (int j = 0; j < tree.Branches.Count; j++)
                     {

@@ -146,8 +146,8 @@ namespace SuperMesh.Utility_Components
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Sorry, can't operate on DataTrees with more than two dimensions ({A} or {A;B}).");
             }
 
-            var iGHparam = (IGH_PreviewObject)Params.Input[0];
-            iGHparam.Hidden = true;
+            var dataParam = (IGH_PreviewObject)Params.Input[0];
+            dataParam.Hidden = true;
 
 
             
@@ -158,15 +158,15 @@ namespace SuperMesh.Utility_Components
 
         protected override void AppendAdditionalComponentMenuItems(ToolStripDropDown menu)
         {
-            ToolStripMenuItem item3 = Menu_AppendItem(menu, "Loop Creation Method");
-            item3.ForeColor = System.Drawing.Color.Gray;
-            item3.CheckOnClick = false;
-            item3.Enabled = false;
+            ToolStripMenuItem titleItem = Menu_AppendItem(menu, "Loop Creation Method");
+            titleItem.ForeColor = System.Drawing.Color.Gray;
+            titleItem.CheckOnClick = false;
+            titleItem.Enabled = false;
 
-            ToolStripMenuItem item1 = Menu_AppendItem(menu, "UV index based (Works only with SuperMesh elements)", Menu_UVClicked, true, Mode);
-            item1.CheckOnClick = true;
-            ToolStripMenuItem item2 = Menu_AppendItem(menu, "DataTree based (Works with any GH Object)", Menu_TreeClicked, true, !Mode);
-            item2.CheckOnClick = true;
+            ToolStripMenuItem uvIndexBasedItem = Menu_AppendItem(menu, "UV index based (Works only with SuperMesh elements)", Menu_UVClicked, true, Mode);
+            uvIndexBasedItem.CheckOnClick = true;
+            ToolStripMenuItem treeBasedItem = Menu_AppendItem(menu, "DataTree based (Works with any GH Object)", Menu_TreeClicked, true, !Mode);
+            treeBasedItem.CheckOnClick = true;
         }
         private void Menu_UVClicked(Object sender, EventArgs e)
         {
