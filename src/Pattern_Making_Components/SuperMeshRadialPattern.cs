@@ -316,12 +316,12 @@ namespace SuperMesh.Pattern_Making_Components
                 {
                     foreach (IGH_Goo goo in TrueData.AllData(true))
                     {
-                        Mesh m = (Mesh)(object)goo;
+                        Mesh m = (Mesh)goo;
                         args.Display.DrawMeshShaded(m, new DisplayMaterial(System.Drawing.Color.WhiteSmoke, 0.5));
                     }
                     foreach (IGH_Goo goo in FalseData.AllData(true))
                     {
-                        Mesh m = (Mesh)(object)goo;
+                        Mesh m = (Mesh)goo;
                         args.Display.DrawMeshShaded(m, new DisplayMaterial(System.Drawing.Color.Black, 0.5));
                     }
                 }
@@ -365,12 +365,12 @@ namespace SuperMesh.Pattern_Making_Components
                 {
                     foreach (IGH_Goo curvegoo in TrueData.AllData(true))
                     {
-                        var curve = (Curve)(object)curvegoo;
+                        var curve = (Curve)curvegoo;
                         args.Display.DrawCurve(curve, System.Drawing.Color.WhiteSmoke, 3);
                     }
                     foreach (IGH_Goo curvegoo in FalseData.AllData(true))
                     {
-                        var curve = (Curve)(object)curvegoo;
+                        var curve = (Curve)curvegoo;
                         args.Display.DrawCurve(curve, System.Drawing.Color.Black, 3);
                     }
                 }
@@ -396,14 +396,14 @@ namespace SuperMesh.Pattern_Making_Components
 
                     foreach (IGH_Goo goo in TrueData.AllData(true))
                     {
-                        var point = (Rhino.Geometry.Point)(object)goo;
+                        var point = (Rhino.Geometry.Point)goo;
                         double worldToScreenScale;
                         Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
                         args.Display.DrawPoint(point.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.WhiteSmoke);
                     }
                     foreach (IGH_Goo goo in FalseData.AllData(true))
                     {
-                        var point = (Rhino.Geometry.Point)(object)goo;
+                        var point = (Rhino.Geometry.Point)goo;
                         double worldToScreenScale;
                         Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
                         args.Display.DrawPoint(point.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.Black);
