@@ -85,7 +85,7 @@ namespace SuperMesh
                 for (int i = 0; i < _data.Branches.Count; i++)
                 {
                     GH_Path newPath = new GH_Path(_data.Paths[i]);
-                    int translator = (i * _shift_by) % _data.Branches[i].Count;
+                    int translator = _data.Branches[i].Count == 0 ? 0 : (i * _shift_by) % _data.Branches[i].Count;
 
                     for (int j = 0; j < _data.Branches[i].Count; j++)
                     {
@@ -143,7 +143,7 @@ namespace SuperMesh
                     for (int i = 0; i < rData.Branches.Count; i++)
                     {
                         GH_Path newPath = new GH_Path(u, rData.Paths[i][0]);
-                        int translator = (i * _shift_by) % rData.Branches[i].Count;
+                        int translator = rData.Branches[i].Count == 0 ? 0 : (i * _shift_by) % rData.Branches[i].Count;
 
                         for (int j = 0; j < rData.Branches[i].Count; j++)
                         {
@@ -198,11 +198,11 @@ namespace SuperMesh
                                 args.Display.DrawMeshShaded(sf.Geometry, new DisplayMaterial(System.Drawing.Color.Black, 0.7));
                             }
                         }
-                        else if (shifted_data.Branches[0][0].GetType() == typeof(Rhino.Geometry.Mesh))
+                        else if (shifted_data.Branches[0][0].GetType() == typeof(GH_Mesh))
                         {
                             for (int i = 0; i < shifted_data.Branches.Count; i++)
                             {
-                                Rhino.Geometry.Mesh sf = shifted_data.Branches[i][0] as Rhino.Geometry.Mesh;
+                                Rhino.Geometry.Mesh sf = (shifted_data.Branches[i][0] as GH_Mesh).Value;
                                 args.Display.DrawMeshShaded(sf, new DisplayMaterial(System.Drawing.Color.Black, 0.7));
                             }
                         }
@@ -231,12 +231,12 @@ namespace SuperMesh
                                 args.Display.DrawLine(se.Geometry, System.Drawing.Color.Black, 5);
                             }
                         }
-                        else if (shifted_data.Branches[0][0].GetType() == typeof(Rhino.Geometry.Curve))
+                        else if (shifted_data.Branches[0][0].GetType() == typeof(GH_Curve))
                         {
 
                             for (int i = 0; i < shifted_data.Branches.Count; i++)
                             {
-                                Rhino.Geometry.Curve se = shifted_data.Branches[i][0] as Rhino.Geometry.Curve;
+                                Rhino.Geometry.Curve se = (shifted_data.Branches[i][0] as GH_Curve).Value;
                                 args.Display.DrawCurve(se, System.Drawing.Color.Black, 5);
                             }
                         }
@@ -253,12 +253,12 @@ namespace SuperMesh
 
                             }
                         }
-                        else if (shifted_data.Branches[0][0].GetType() == typeof(Rhino.Geometry.Point))
+                        else if (shifted_data.Branches[0][0].GetType() == typeof(GH_Point))
                         {
 
                             for (int i = 0; i < shifted_data.Branches.Count; i++)
                             {
-                                Rhino.Geometry.Point sp = shifted_data.Branches[i][0] as Rhino.Geometry.Point;
+                                Rhino.Geometry.Point sp = new Rhino.Geometry.Point((shifted_data.Branches[i][0] as GH_Point).Value);
 
                                 double screenPortScale;
                                 RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sp.Location, out screenPortScale);

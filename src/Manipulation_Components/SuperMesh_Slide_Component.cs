@@ -264,12 +264,12 @@ namespace SuperMesh.Manipulation_Components
 
             char[] alphabet = "BCDEFGHIJKLMNOPQRSTUVWXYZ".ToCharArray();
 
-            param.Name = "Slide Pattern " + alphabet[Params.Input.Count - 2];
-            param.NickName = "Values " + alphabet[Params.Input.Count - 2];
+            param.Name = "Slide Pattern " + alphabet[Params.Input.Count - 4];
+            param.NickName = "Values " + alphabet[Params.Input.Count - 4];
 
-            if (Params.Input.Count - 2 == 0) { param.Description = "A value pattern for every 2nd row. Input one or more displacement values to create a zigzag pattern. In case you provide only one displacement value, it will alternate with 0.0, in order to create the zigzag effect. In case you provide two or more values they will alternate in order to create the zigzag effect."; }
-            else if (Params.Input.Count - 2 == 1) { param.Description = "A value pattern for every 3rd row. Input one or more displacement values to create a zigzag pattern. In case you provide only one displacement value, it will alternate with 0.0, in order to create the zigzag effect. In case you provide two or more values they will alternate in order to create the zigzag effect."; }
-            else { param.Description = "A value pattern for every " + Params.Input.Count + "th row. Input one or more displacement values to create a zigzag pattern. In case you provide only one displacement value, it will alternate with 0.0, in order to create the zigzag effect. In case you provide two or more values they will alternate in order to create the zigzag effect."; }
+            if (Params.Input.Count - 4 == 0) { param.Description = "A value pattern for every 2nd row. Input one or more displacement values to create a zigzag pattern. In case you provide only one displacement value, it will alternate with 0.0, in order to create the zigzag effect. In case you provide two or more values they will alternate in order to create the zigzag effect."; }
+            else if (Params.Input.Count - 4 == 1) { param.Description = "A value pattern for every 3rd row. Input one or more displacement values to create a zigzag pattern. In case you provide only one displacement value, it will alternate with 0.0, in order to create the zigzag effect. In case you provide two or more values they will alternate in order to create the zigzag effect."; }
+            else { param.Description = "A value pattern for every " + (Params.Input.Count - 2) + "th row. Input one or more displacement values to create a zigzag pattern. In case you provide only one displacement value, it will alternate with 0.0, in order to create the zigzag effect. In case you provide two or more values they will alternate in order to create the zigzag effect."; }
 
             param.SetPersistentData(new double[2] { 0, 1 });
             return param;

@@ -312,16 +312,16 @@ namespace SuperMesh.Pattern_Making_Components
 
 
                 }
-                else if (data.Branches[0][0].GetType() == typeof(Mesh))
+                else if (data.Branches[0][0].GetType() == typeof(GH_Mesh))
                 {
                     foreach (IGH_Goo goo in TrueData.AllData(true))
                     {
-                        Mesh m = (Mesh)goo;
+                        Mesh m = ((GH_Mesh)goo).Value;
                         args.Display.DrawMeshShaded(m, new DisplayMaterial(System.Drawing.Color.WhiteSmoke, 0.5));
                     }
                     foreach (IGH_Goo goo in FalseData.AllData(true))
                     {
-                        Mesh m = (Mesh)goo;
+                        Mesh m = ((GH_Mesh)goo).Value;
                         args.Display.DrawMeshShaded(m, new DisplayMaterial(System.Drawing.Color.Black, 0.5));
                     }
                 }
@@ -331,7 +331,7 @@ namespace SuperMesh.Pattern_Making_Components
         {
             if (!data.IsEmpty && data.Branches[0][0] != null)
             {
-                if (data.Branches[0][0].GetType() == typeof(Mesh))
+                if (data.Branches[0][0].GetType() == typeof(GH_Mesh))
                 {
                     base.DrawViewportWires(args);
                 }
@@ -361,16 +361,16 @@ namespace SuperMesh.Pattern_Making_Components
                         args.Display.DrawLine(r.Geometry, System.Drawing.Color.Black, 3);
                     }
                 }
-                else if (data.Branches[0][0].GetType() == typeof(Curve))
+                else if (data.Branches[0][0].GetType() == typeof(GH_Curve))
                 {
                     foreach (IGH_Goo curvegoo in TrueData.AllData(true))
                     {
-                        var curve = (Curve)curvegoo;
+                        var curve = ((GH_Curve)curvegoo).Value;
                         args.Display.DrawCurve(curve, System.Drawing.Color.WhiteSmoke, 3);
                     }
                     foreach (IGH_Goo curvegoo in FalseData.AllData(true))
                     {
-                        var curve = (Curve)curvegoo;
+                        var curve = ((GH_Curve)curvegoo).Value;
                         args.Display.DrawCurve(curve, System.Drawing.Color.Black, 3);
                     }
                 }
@@ -391,19 +391,19 @@ namespace SuperMesh.Pattern_Making_Components
                     }
 
                 }
-                else if (data.Branches[0][0].GetType() == typeof(Rhino.Geometry.Point))
+                else if (data.Branches[0][0].GetType() == typeof(GH_Point))
                 {
 
                     foreach (IGH_Goo goo in TrueData.AllData(true))
                     {
-                        var point = (Rhino.Geometry.Point)goo;
+                        var point = new Rhino.Geometry.Point(((GH_Point)goo).Value);
                         double worldToScreenScale;
                         Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
                         args.Display.DrawPoint(point.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.WhiteSmoke);
                     }
                     foreach (IGH_Goo goo in FalseData.AllData(true))
                     {
-                        var point = (Rhino.Geometry.Point)goo;
+                        var point = new Rhino.Geometry.Point(((GH_Point)goo).Value);
                         double worldToScreenScale;
                         Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
                         args.Display.DrawPoint(point.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.Black);
