@@ -248,7 +248,7 @@ namespace SuperMesh
                                 SPoint sp = shifted_data.Branches[i][0] as SPoint;
 
                                 double screenPortScale;
-                                RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sp.Location, out screenPortScale);
+                                args.Viewport.GetWorldToScreenScale(sp.Location, out screenPortScale);
                                 args.Display.DrawPoint(sp.Location, PointStyle.Simple, Math.Max(Math.Min((int)Math.Pow(screenPortScale, 1.2) / 7, 14), 2), System.Drawing.Color.Black);
 
                             }
@@ -261,7 +261,7 @@ namespace SuperMesh
                                 Rhino.Geometry.Point sp = new Rhino.Geometry.Point((shifted_data.Branches[i][0] as GH_Point).Value);
 
                                 double screenPortScale;
-                                RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sp.Location, out screenPortScale);
+                                args.Viewport.GetWorldToScreenScale(sp.Location, out screenPortScale);
                                 args.Display.DrawPoint(sp.Location, PointStyle.Simple, Math.Max(Math.Min((int)Math.Pow(screenPortScale, 1.2) / 7, 14), 2), System.Drawing.Color.Black);
 
                             }

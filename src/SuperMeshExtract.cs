@@ -407,7 +407,7 @@ namespace SuperMesh
                     if (obj.GetType() == typeof(SPoint))
                     {
                         SPoint pt = (SPoint)obj;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(pt.Location, out double scale);
+                        args.Viewport.GetWorldToScreenScale(pt.Location, out double scale);
                         if (scale > 15)
                         {
                             args.Display.Draw2dText(("{" + pt.StructuredIndex[0] + "," + pt.StructuredIndex[1] + "}"), Color.Black, new Rhino.Geometry.Point3d(pt.Location.X - 0.5, pt.Location.Y - 0.5, pt.Location.Z), true, 12);
@@ -416,7 +416,7 @@ namespace SuperMesh
                     else if (obj.GetType() == typeof(SEdge))
                     {
                         SEdge edg = (SEdge)obj;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(edg.Geometry.PointAt(0.5), out double scale);
+                        args.Viewport.GetWorldToScreenScale(edg.Geometry.PointAt(0.5), out double scale);
                         if (scale > 15)
                         {
                             if (edg.Direction == EdgeTypes.UEdge)
@@ -440,13 +440,13 @@ namespace SuperMesh
                     else if (obj.GetType() == typeof(SFace))
                     {
                         SFace f = (SFace)obj;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(f.ClippingBox.Center, out double scale);
+                        args.Viewport.GetWorldToScreenScale(f.ClippingBox.Center, out double scale);
                         if (scale > 15)
                         {
                             int offset = 0;
                             if (Math.Min(f.BelongsTo.UCount_Vertices, f.BelongsTo.VCount_Vertices) > 20)
                             { offset = Math.Min(f.BelongsTo.UCount_Vertices, f.BelongsTo.VCount_Vertices) / 10; }
-                            args.Display.Draw2dText(("{" + f.StructuredIndex[0] + "," + f.StructuredIndex[1] + "}"), Color.DarkBlue, new Rhino.Geometry.Point3d(f.ClippingBox.Center), true, 12 - offset);
+                            args.Display.Draw2dText(("{" + f.StructuredIndex[0] + "," + f.StructuredIndex[1] + "}"), Color.DarkBlue, new Rhino.Geometry.Point3d(f.ClippingBox.Center), true, Math.Max(12 - offset, 1));
                         }
                     }
                 }

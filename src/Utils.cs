@@ -62,7 +62,7 @@ namespace SuperMesh
         {
             GH_Structure<IGH_Goo> uvTree = new GH_Structure<IGH_Goo>();
 
-            SMesh sm = GetElementParent(data.FlattenData()[0]);
+            SMesh sm = GetElementParent(data.AllData(true).First());
 
             foreach (IGH_Goo item in data.AllData(true))
             {

@@ -269,6 +269,8 @@ namespace Grasshopper.Kernel
     public interface IGH_PreviewArgs
     {
         DisplayPipeline Display { get; }
+        /// <summary>The viewport in which the current preview is drawn.</summary>
+        RhinoViewport Viewport { get; }
     }
 
     public interface IGH_PreviewObject

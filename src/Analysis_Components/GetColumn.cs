@@ -141,7 +141,7 @@ namespace SuperMesh.Analysis_Components
                     if (elem.GetType() == typeof(SPoint))
                     {
                         SPoint spoint = (SPoint)elem;
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(spoint.Location, out double pixelsPerUnit);
+                        args.Viewport.GetWorldToScreenScale(spoint.Location, out double pixelsPerUnit);
                         if (pixelsPerUnit > 15)
                         {
                             args.Display.Draw2dText("{" + spoint.StructuredIndex[0].ToString() + "," + spoint.StructuredIndex[1].ToString() + "}", Color.Black, new Point3d(spoint.Location.X - 0.5, spoint.Location.Y - 0.5, spoint.Location.Z), true, 12);
@@ -150,7 +150,7 @@ namespace SuperMesh.Analysis_Components
                     else if (elem.GetType() == typeof(SEdge))
                     {
                         SEdge sedge = (SEdge)elem;
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sedge.Geometry.PointAt(0.5), out double pixelsPerUnit);
+                        args.Viewport.GetWorldToScreenScale(sedge.Geometry.PointAt(0.5), out double pixelsPerUnit);
                         if (pixelsPerUnit > 15)
                         {
                             if (sedge.Direction == EdgeTypes.UEdge) { args.Display.Draw2dText("{" + sedge.StructuredIndex[0].ToString() + "," + sedge.StructuredIndex[1].ToString() + "}", Color.DarkRed, new Point3d(sedge.Geometry.PointAt(0.5).X, sedge.Geometry.PointAt(0.5).Y - 0.3, sedge.Geometry.PointAt(0.5).Z), true, 12); }
@@ -162,12 +162,12 @@ namespace SuperMesh.Analysis_Components
                     else if (elem.GetType() == typeof(SFace))
                     {
                         SFace sface = (SFace)elem;
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sface.ClippingBox.Center, out double pixelsPerUnit);
+                        args.Viewport.GetWorldToScreenScale(sface.ClippingBox.Center, out double pixelsPerUnit);
                         if (pixelsPerUnit > 15)
                         {
                             int fontcorrection = 0;
                             if (Math.Min(sface.BelongsTo.UCount_Vertices, sface.BelongsTo.VCount_Vertices) > 20) { fontcorrection = (Math.Min(sface.BelongsTo.UCount_Vertices, sface.BelongsTo.VCount_Vertices)) / 10; }
-                            args.Display.Draw2dText("{" + sface.StructuredIndex[0].ToString() + "," + sface.StructuredIndex[1].ToString() + "}", Color.DarkBlue, new Point3d(sface.ClippingBox.Center), true, 12 - fontcorrection);
+                            args.Display.Draw2dText("{" + sface.StructuredIndex[0].ToString() + "," + sface.StructuredIndex[1].ToString() + "}", Color.DarkBlue, new Point3d(sface.ClippingBox.Center), true, Math.Max(12 - fontcorrection, 1));
                         }
                     }
                 }

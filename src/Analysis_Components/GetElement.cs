@@ -267,7 +267,7 @@ namespace SuperMesh.Analysis_Components
 						SPoint spoint = (SPoint)item;
 
 						double ppu;
-						Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(spoint.Location, out ppu);
+						args.Viewport.GetWorldToScreenScale(spoint.Location, out ppu);
 
 						if (ppu > 15)
 						{
@@ -278,7 +278,7 @@ namespace SuperMesh.Analysis_Components
 					{
 						SEdge sedge = (SEdge)item;
 						double ppu;
-						Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sedge.Geometry.PointAt(0.5), out ppu);
+						args.Viewport.GetWorldToScreenScale(sedge.Geometry.PointAt(0.5), out ppu);
 						if (ppu > 15)
 						{
 							if (sedge.Direction == EdgeTypes.UEdge)
@@ -303,7 +303,7 @@ namespace SuperMesh.Analysis_Components
 					{
 						SFace sface = (SFace)item;
 						double ppu;
-						Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(sface.ClippingBox.Center, out ppu);
+						args.Viewport.GetWorldToScreenScale(sface.ClippingBox.Center, out ppu);
 
 						if (ppu > 15)
 						{
@@ -312,7 +312,7 @@ namespace SuperMesh.Analysis_Components
 							{
 								fontsizediscount = Math.Min(sface.BelongsTo.UCount_Vertices, sface.BelongsTo.VCount_Vertices) / 10;
 							}
-							args.Display.Draw2dText("{" + sface.StructuredIndex[0].ToString() + "," + sface.StructuredIndex[1].ToString() + "}", Color.DarkBlue, new Point3d(sface.ClippingBox.Center), true, 12 - fontsizediscount);
+							args.Display.Draw2dText("{" + sface.StructuredIndex[0].ToString() + "," + sface.StructuredIndex[1].ToString() + "}", Color.DarkBlue, new Point3d(sface.ClippingBox.Center), true, Math.Max(12 - fontsizediscount, 1));
 						}
 					}
 				}

@@ -265,7 +265,7 @@ namespace SuperMesh.Analysis_Components
                     {
                         SPoint p = (SPoint)element;
                         Double ModelUnitsPerPixel;
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(p.Location, out ModelUnitsPerPixel);
+                        args.Viewport.GetWorldToScreenScale(p.Location, out ModelUnitsPerPixel);
                         if (ModelUnitsPerPixel > 15)
                         {
                             args.Display.Draw2dText("{" + p.StructuredIndex[0].ToString() + "," + p.StructuredIndex[1].ToString() + "}", System.Drawing.Color.Black, new Point3d(p.Location.X - 0.5, p.Location.Y - 0.5, p.Location.Z), true, 12);
@@ -275,7 +275,7 @@ namespace SuperMesh.Analysis_Components
                     {
                         SEdge e = (SEdge)element;
                         double ModelUnitsPerPixel;
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(e.Geometry.PointAt(0.5), out ModelUnitsPerPixel);
+                        args.Viewport.GetWorldToScreenScale(e.Geometry.PointAt(0.5), out ModelUnitsPerPixel);
                         if (ModelUnitsPerPixel > 15)
                         {
                             if (e.Direction == EdgeTypes.UEdge)
@@ -300,7 +300,7 @@ namespace SuperMesh.Analysis_Components
                     {
                         SFace f = (SFace)element;
                         Double ModelUnitsPerPixel;
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(f.ClippingBox.Center, out ModelUnitsPerPixel);
+                        args.Viewport.GetWorldToScreenScale(f.ClippingBox.Center, out ModelUnitsPerPixel);
                         if (ModelUnitsPerPixel > 15)
                         {
                             int TextScale = 0;
@@ -308,7 +308,7 @@ namespace SuperMesh.Analysis_Components
                             {
                                 TextScale = Math.Min(f.BelongsTo.UCount_Vertices, f.BelongsTo.VCount_Vertices) / 10;
                             }
-                            args.Display.Draw2dText("{" + f.StructuredIndex[0].ToString() + "," + f.StructuredIndex[1].ToString() + "}", System.Drawing.Color.DarkBlue, new Point3d(f.ClippingBox.Center), true, 12 - TextScale);
+                            args.Display.Draw2dText("{" + f.StructuredIndex[0].ToString() + "," + f.StructuredIndex[1].ToString() + "}", System.Drawing.Color.DarkBlue, new Point3d(f.ClippingBox.Center), true, Math.Max(12 - TextScale, 1));
                         }
                     }
                 }

@@ -253,7 +253,7 @@ namespace SuperMesh.Analysis_Components
                     {
                         SPoint point = (SPoint)item;
 
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out double ScreenWorldRatio);
+                        args.Viewport.GetWorldToScreenScale(point.Location, out double ScreenWorldRatio);
                         if (ScreenWorldRatio > 15)
                         {
 
@@ -266,7 +266,7 @@ namespace SuperMesh.Analysis_Components
                     {
                         SEdge edge = (SEdge)item;
 
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(edge.Geometry.PointAt(0.5), out double ScreenWorldRatio);
+                        args.Viewport.GetWorldToScreenScale(edge.Geometry.PointAt(0.5), out double ScreenWorldRatio);
                         if (ScreenWorldRatio > 15)
                         {
                             if (edge.Direction == Enumerations.EdgeTypes.UEdge)
@@ -301,14 +301,14 @@ namespace SuperMesh.Analysis_Components
                     {
                         SFace face = (SFace)item;
 
-                        RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(face.ClippingBox.Center, out double ScreenWorldRatio);
+                        args.Viewport.GetWorldToScreenScale(face.ClippingBox.Center, out double ScreenWorldRatio);
                         if (ScreenWorldRatio > 15)
                         {
                             int offset_inc = 0;
                             if (Math.Min(face.BelongsTo.UCount_Vertices, face.BelongsTo.VCount_Vertices) > 20) { offset_inc = Math.Min(face.BelongsTo.UCount_Vertices, face.BelongsTo.VCount_Vertices) / 10; }
 
                             args.Display.Draw2dText("{" + face.StructuredIndex[0].ToString() + "," + face.StructuredIndex[1].ToString() + "}", Color.DarkBlue,
-                                new Point3d(face.ClippingBox.Center), true, 12 - offset_inc);
+                                new Point3d(face.ClippingBox.Center), true, Math.Max(12 - offset_inc, 1));
                         }
                     }
                 }

@@ -404,7 +404,7 @@ namespace SuperMesh.Pattern_Making_Components
                         SPoint temp = (SPoint)datum;
 
                         double camScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(temp.Location, out camScale);
+                        args.Viewport.GetWorldToScreenScale(temp.Location, out camScale);
 
                         if (camScale > 15)
                         {
@@ -417,7 +417,7 @@ namespace SuperMesh.Pattern_Making_Components
                         SEdge temp = (SEdge)datum;
 
                         double camScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(temp.Geometry.PointAt(0.5), out camScale);
+                        args.Viewport.GetWorldToScreenScale(temp.Geometry.PointAt(0.5), out camScale);
 
                         if (camScale > 15)
                         {
@@ -448,7 +448,7 @@ namespace SuperMesh.Pattern_Making_Components
                         SFace temp = (SFace)datum;
 
                         double camScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(temp.ClippingBox.Center, out camScale);
+                        args.Viewport.GetWorldToScreenScale(temp.ClippingBox.Center, out camScale);
 
                         if (camScale > 15)
                         {
@@ -459,7 +459,7 @@ namespace SuperMesh.Pattern_Making_Components
                                 depthFix = Math.Min(temp.BelongsTo.UCount_Vertices, temp.BelongsTo.VCount_Vertices) / 10;
                             }
 
-                            args.Display.Draw2dText("{" + temp.StructuredIndex[0].ToString() + "," + temp.StructuredIndex[1].ToString() + "}", Color.DarkBlue, new Point3d(temp.ClippingBox.Center), true, 12 - depthFix);
+                            args.Display.Draw2dText("{" + temp.StructuredIndex[0].ToString() + "," + temp.StructuredIndex[1].ToString() + "}", Color.DarkBlue, new Point3d(temp.ClippingBox.Center), true, Math.Max(12 - depthFix, 1));
                         }
                     }
                 }

@@ -351,13 +351,13 @@ namespace SuperMesh.Pattern_Making_Components
                     foreach (SEdge r in TrueData.AllData(true))
                     {
                         double worldToScreenScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(r.Geometry.PointAt(0.5), out worldToScreenScale);
+                        args.Viewport.GetWorldToScreenScale(r.Geometry.PointAt(0.5), out worldToScreenScale);
                         args.Display.DrawLine(r.Geometry, System.Drawing.Color.WhiteSmoke, 3);
                     }
                     foreach (SEdge r in FalseData.AllData(true))
                     {
                         double worldToScreenScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(r.Geometry.PointAt(0.5), out worldToScreenScale);
+                        args.Viewport.GetWorldToScreenScale(r.Geometry.PointAt(0.5), out worldToScreenScale);
                         args.Display.DrawLine(r.Geometry, System.Drawing.Color.Black, 3);
                     }
                 }
@@ -380,13 +380,13 @@ namespace SuperMesh.Pattern_Making_Components
                     foreach (SPoint r in TrueData.AllData(true))
                     {
                         double worldToScreenScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(r.Location, out worldToScreenScale);
+                        args.Viewport.GetWorldToScreenScale(r.Location, out worldToScreenScale);
                         args.Display.DrawPoint(r.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.WhiteSmoke);
                     }
                     foreach (SPoint r in FalseData.AllData(true))
                     {
                         double worldToScreenScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(r.Location, out worldToScreenScale);
+                        args.Viewport.GetWorldToScreenScale(r.Location, out worldToScreenScale);
                         args.Display.DrawPoint(r.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.Black);
                     }
 
@@ -398,14 +398,14 @@ namespace SuperMesh.Pattern_Making_Components
                     {
                         var point = new Rhino.Geometry.Point(((GH_Point)goo).Value);
                         double worldToScreenScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
+                        args.Viewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
                         args.Display.DrawPoint(point.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.WhiteSmoke);
                     }
                     foreach (IGH_Goo goo in FalseData.AllData(true))
                     {
                         var point = new Rhino.Geometry.Point(((GH_Point)goo).Value);
                         double worldToScreenScale;
-                        Rhino.RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
+                        args.Viewport.GetWorldToScreenScale(point.Location, out worldToScreenScale);
                         args.Display.DrawPoint(point.Location, PointStyle.Simple, Math.Max((Math.Min((int)Math.Pow(worldToScreenScale, 1.2) / 7, 14)), 2), System.Drawing.Color.Black);
                     }
 
