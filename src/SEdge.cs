@@ -260,7 +260,7 @@ namespace SuperMesh
     {
       // Display Size Match
       double ScreenSize;
-      RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(Geometry.PointAt(0.5), out ScreenSize);
+      args.Viewport.GetWorldToScreenScale(Geometry.PointAt(0.5), out ScreenSize);
 
       if (Direction == EdgeTypes.UEdge)
       {

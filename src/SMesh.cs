@@ -53,7 +53,7 @@ namespace SuperMesh
       VCount_Faces = source.VCount_Faces;
 
       UnstructuredVertices = new List<Point3d>();
-      StructuredNormals = source.StructuredNormals;
+      StructuredNormals = (Vector3d[,])source.StructuredNormals.Clone();
       StructuredVertices = new SPoint[UCount_Vertices, VCount_Vertices];
       UEdges = new SEdge[UCount_Faces, VCount_Vertices];
       VEdges = new SEdge[UCount_Vertices, VCount_Faces];

@@ -260,7 +260,7 @@ namespace SuperMesh
     {
       // Display Size Match
       double ScreenSize;
-      RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(Location, out ScreenSize);
+      args.Viewport.GetWorldToScreenScale(Location, out ScreenSize);
       args.Pipeline.DrawPoint(Location, Rhino.Display.PointStyle.X, Math.Max(Math.Min((int)Math.Pow(ScreenSize, 1.2) / 7, 14), 2), Color.Black);
     }
 

@@ -298,7 +298,9 @@ namespace Grasshopper.Kernel
     public class GH_PreviewWireArgs
     {
         public DisplayPipeline Pipeline { get; }
-        public GH_PreviewWireArgs(DisplayPipeline pipeline) { Pipeline = pipeline; }
+        /// <summary>The viewport in which the current preview is drawn.</summary>
+        public RhinoViewport Viewport { get; }
+        public GH_PreviewWireArgs(DisplayPipeline pipeline, RhinoViewport viewport) { Pipeline = pipeline; Viewport = viewport; }
     }
 
     // ----- params -----
@@ -427,7 +429,7 @@ namespace Grasshopper.Kernel
         protected void Preview_DrawWires(IGH_PreviewArgs args)
         {
             foreach (IGH_PreviewData item in m_data.AllData(true).OfType<IGH_PreviewData>())
-                item.DrawViewportWires(new GH_PreviewWireArgs(args.Display));
+                item.DrawViewportWires(new GH_PreviewWireArgs(args.Display, args.Viewport));
         }
     }
 

@@ -48,7 +48,7 @@ namespace SuperMesh.DataTypes
         {
             foreach (SEdge _edge in VolatileData.AllData(true))
             {
-                double _screenScale; RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(_edge.Geometry.PointAt(0.5), out _screenScale);
+                double _screenScale; args.Viewport.GetWorldToScreenScale(_edge.Geometry.PointAt(0.5), out _screenScale);
 
                 if (_edge.Direction == Enumerations.EdgeTypes.UEdge)
                 {

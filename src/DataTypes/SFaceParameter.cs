@@ -53,7 +53,7 @@ namespace SuperMesh.DataTypes
         {
             foreach (SFace _face in VolatileData.AllData(true))
             {
-                double _screenScale; RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(_face.ClippingBox.Center, out _screenScale);
+                double _screenScale; args.Viewport.GetWorldToScreenScale(_face.ClippingBox.Center, out _screenScale);
 
                 SEdge _arrow1 = _face.GetEdge(_face.U0, Enumerations.EdgeTypes.UEdge);
                 SEdge _arrow2 = _face.GetEdge(_face.U1, Enumerations.EdgeTypes.UEdge);
@@ -95,7 +95,7 @@ namespace SuperMesh.DataTypes
                     if (Math.Min(_face.BelongsTo.UCount_Vertices, _face.BelongsTo.VCount_Vertices) > 20)
                         _subtrahend = Math.Min(_face.BelongsTo.UCount_Vertices, _face.BelongsTo.VCount_Vertices) / 10;
 
-                    args.Display.Draw2dText($"{{{_face.StructuredIndex[0].ToString()},{_face.StructuredIndex[1].ToString()}}}", System.Drawing.Color.DarkBlue, new Point3d(_face.ClippingBox.Center), true, 12 - _subtrahend);
+                    args.Display.Draw2dText($"{{{_face.StructuredIndex[0].ToString()},{_face.StructuredIndex[1].ToString()}}}", System.Drawing.Color.DarkBlue, new Point3d(_face.ClippingBox.Center), true, Math.Max(12 - _subtrahend, 1));
                 }
             }
         }

@@ -50,7 +50,7 @@ namespace SuperMesh.DataTypes
         {
             foreach (SPoint _point in VolatileData.AllData(true))
             {
-                double _screenScale; RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.GetWorldToScreenScale(_point.Location, out _screenScale);
+                double _screenScale; args.Viewport.GetWorldToScreenScale(_point.Location, out _screenScale);
                 args.Display.DrawPoint(_point.Location, Rhino.Display.PointStyle.X, Math.Max(Math.Min((int)Math.Pow(_screenScale,1.2) / 7, 14), 2), System.Drawing.Color.Black);
 
                 if (_screenScale > 15 && this.ShowText)
