@@ -86,7 +86,6 @@ namespace Grasshopper.Kernel.Data
 
         public IEnumerable<T> AllData(bool skipNulls) => branches.SelectMany(b => b).Where(x => !skipNulls || x != null);
         IEnumerable<IGH_Goo> IGH_Structure.AllData(bool skipNulls) => AllData(skipNulls).Cast<IGH_Goo>();
-        public List<T> FlattenData() => AllData(false).ToList();
 
         /// <summary>The last of the longest paths.</summary>
         public int LongestPathIndex()
